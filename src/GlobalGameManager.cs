@@ -507,8 +507,7 @@ public class GlobalGameManager : MonoBehaviour
                 break;
 
             case GameRules.ThreeGoals:
-                // This rule passes 2 as the goal limit.
-                RefereeCriteria(2, -1);
+                RefereeCriteria(3, -1);
                 break;
 
             case GameRules.Normal:
@@ -1184,7 +1183,6 @@ public class GlobalGameManager : MonoBehaviour
                 spd.spDraw++;
             }
 
-            TeamDataSaving();
             FilesOperations.SavePlayerData(spd);
             SceneManager.LoadScene("2.0_Menu-c#");
         }
@@ -1206,7 +1204,6 @@ public class GlobalGameManager : MonoBehaviour
                 spd.tpDraw++;
             }
 
-            TeamDataSaving();
             FilesOperations.SavePlayerData(spd);
             SceneManager.LoadScene("2.0_Menu-c#");
         }
@@ -1262,9 +1259,8 @@ public class GlobalGameManager : MonoBehaviour
 
         FilesOperations.SavePlayerData(spd);
 
-        // In World Cup mode addedMoney and addedHardMoney are still 0 here, so both calls return
-        // at once. World Cup rewards are given in ProcessWorldCupRound.
-        if (matchData.gameMode == (int)GameTypes.WorldCup)
+        // World Cup rewards are given in ProcessWorldCupRound.
+        if (matchData.gameMode != (int)GameTypes.WorldCup)
         {
             AddMoney(addedMoney);
             AddHardMoney(addedHardMoney);
@@ -1482,13 +1478,13 @@ public class GlobalGameManager : MonoBehaviour
                 tempMatches[i, 0] = Random.Range(0, 4);
                 tempMatches[i, 1] = Random.Range(0, 4);
 
-                // A simulated tie is broken by adding one goal to one side. For 2-2, teamOrder
-                // true gives 3-2 and false gives 3-2 from the second score plus one, so the first
-                // team always ends ahead when the tie is broken this way.
+                // A simulated tie is broken by adding one goal to the side the coin flip
+                // teamOrder picks.
                 if (tempMatches[i, 0] == tempMatches[i, 1])
                 {
                     teamOrder = Random.Range(0, 100) > 49 ? true : false;
-                    tempMatches[i, 0] = teamOrder ? tempMatches[i, 0] + 1 : tempMatches[i, 1] + 1;
+                    if (teamOrder) tempMatches[i, 0]++;
+                    else tempMatches[i, 1]++;
                 }
 
                 nextWCD[index, currentNextRound] = tempMatches[i, 0] > tempMatches[i, 1] ? matchesList[i, 0] : matchesList[i, 1];
@@ -1589,10 +1585,22 @@ public class GlobalGameManager : MonoBehaviour
         FilesOperations.SaveTeamTableData(teamList);
 
         // Round 13 is treated as the last. The season is marked ended there instead of moving to
-        // round 14.
+        // round 14, and its winner and awards are taken from the table.
         if (ssd.seasonRound >= 13)
         {
             ssd.seasonEnded = true;
+            TeamTableData winner = teamList[0], goaler = teamList[0], defender = teamList[0];
+            ssd.seasonTeamWinAllMatches = -1;
+            foreach (TeamTableData ttd in teamList)
+            {
+                if (ttd.points > winner.points || (ttd.points == winner.points && ttd.goalsDif > winner.goalsDif)) winner = ttd;
+                if (ttd.goalsFor > goaler.goalsFor) goaler = ttd;
+                if (ttd.goalsAg < defender.goalsAg) defender = ttd;
+                if (ttd.draw == 0 && ttd.lose == 0) ssd.seasonTeamWinAllMatches = ttd.teamIndex;
+            }
+            ssd.seasonTeamWinner = winner.teamIndex;
+            ssd.seasonTeamGoaler = goaler.teamIndex;
+            ssd.seasonTeamDefender = defender.teamIndex;
             FilesOperations.SetLastModeEnded(GameTypes.Season);
         }
         else

@@ -39,5 +39,6 @@ public class LeagueElement : MonoBehaviour
 		PlayerPrefs.SetInt ("ShopTeamsGroupSelected", leIdx);
 		Debug.Log ("TeamsGroup: " + leIdx);
 		EventManager.CallLoadPanel (ShopMenuPanels.Teams);
+		EventManager.CallLeagueSelected (leIdx);
 	}
 }

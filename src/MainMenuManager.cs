@@ -96,9 +96,7 @@ public class MainMenuManager : MonoBehaviour
             {
                 spd.playerTickets = 5;
 
-                // The index is drawn over the count of team groups but used as a team index within
-                // group 0.
-                int idx = UnityEngine.Random.Range(0, TeamsGroupsManager.TotalTeamsGroups());
+                int idx = UnityEngine.Random.Range(0, TeamsGroupsManager.GetTeamsGroupByIndex(0).teams.Count);
                 string tName = TeamsManager.GetTeamByIndex(0, idx).teamName;
                 FilesOperations.SetTeamPurchased(0, idx);
                 EventManager.CallShowMessage("Soccer Caps League", SentencesReader.instance.Translation(222, -1).Replace("#VAR#", tName));
@@ -107,14 +105,14 @@ public class MainMenuManager : MonoBehaviour
             {
                 spd.playerTickets = 5;
 
-                int idx = UnityEngine.Random.Range(0, TeamsGroupsManager.TotalTeamsGroups());
+                int idx = UnityEngine.Random.Range(0, TeamsGroupsManager.GetTeamsGroupByIndex(0).teams.Count);
                 string tName = TeamsManager.GetTeamByIndex(0, idx).teamName;
                 FilesOperations.SetTeamPurchased(0, idx);
                 EventManager.CallShowMessage("Soccer Caps America", SentencesReader.instance.Translation(222, -1).Replace("#VAR#", tName));
             }
             else if (FindObjectOfType(typeof(StoryManager)) == null)
             {
-                int idx = UnityEngine.Random.Range(0, TeamsGroupsManager.TotalTeamsGroups());
+                int idx = UnityEngine.Random.Range(0, TeamsGroupsManager.GetTeamsGroupByIndex(0).teams.Count);
 				string tName = TeamsManager.GetTeamByIndex(0, idx).teamName;
                 FilesOperations.SetTeamPurchased(0, idx);
                 EventManager.CallShowMessage("Soccer Caps", SentencesReader.instance.Translation(223, -1).Replace("#VAR#", tName));

@@ -619,9 +619,11 @@ public class SelectionMainController : MonoBehaviour
         currentName.text = FormationsManager.GetFormationByIndex(currentIndex).formName;
 
         // Only available formations are saved. Play reads player one's formation from this saved
-        // value.
-        if (curNextButton.interactable)
+        // value and player two's from "FormationPlayer2".
+        if (curNextButton.interactable && isPlayerOne)
             FilesOperations.SaveLastFormationUsed(currentIndex);
+        else if (curNextButton.interactable)
+            PlayerPrefs.SetInt("FormationPlayer2", currentIndex);
     }
     private void SelectFormation(bool isPlayerOne)
     {
@@ -714,6 +716,7 @@ public class SelectionMainController : MonoBehaviour
         if (matchData.gameMode == 0)
         {
             touDat = FilesOperations.ReadTournamentData();
+            touDat.touPlayerTg = matchData.p1TeamGroup;
             touDat.touPlayerTeam = matchData.p1Team;
             FilesOperations.SaveTournamentData(touDat);
         }

@@ -1,0 +1,115 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// On the object tagged "opponentAI". Places the computer's caps ("Opponent") on the half opposite
+/// the player's and takes one shot each time GlobalGameManager gives it the turn.
+/// </summary>
+public class OpponentAI : MonoBehaviour
+{
+    public static bool opponentCanShoot;
+
+    // How far behind the ball, seen from the player's goal, the shooting cap aims, so the ball
+    // is pushed toward that goal.
+    private const float aimOffset = 0.3f;
+
+    private GameObject[] opponentTeam;
+    private GameObject ball;
+    private GlobalGameManager ggm;
+
+    void Awake()
+    {
+        // The static outlives the last match; the computer waits for its first turn.
+        opponentCanShoot = false;
+    }
+
+    void Start()
+    {
+        ggm = FindObjectOfType<GlobalGameManager>();
+        ball = GameObject.FindGameObjectWithTag("ball");
+        opponentTeam = GameObject.FindGameObjectsWithTag("Opponent");
+
+        StartCoroutine(ChangeFormation(GlobalGameManager.p2Formation, 0));
+    }
+
+    void Update()
+    {
+        if (!opponentCanShoot || !GlobalGameManager.isOpponentReady)
+        {
+            return;
+        }
+
+        if (GlobalGameManager.goalHappened || GlobalGameManager.gameIsFinished)
+        {
+            return;
+        }
+
+        Shoot();
+    }
+
+    /// <summary>
+    /// Pushes the cap nearest the ball at a point just behind the ball, on the line from the
+    /// player's goal through the ball, at full power scaled by the computer's team power.
+    /// </summary>
+    void Shoot()
+    {
+        GameObject shooter = opponentTeam[0];
+        foreach (GameObject cap in opponentTeam)
+        {
+            if (Vector3.Distance(cap.transform.position, ball.transform.position) < Vector3.Distance(shooter.transform.position, ball.transform.position))
+            {
+                shooter = cap;
+            }
+        }
+
+        Vector3 aim = ggm.playerBasket.transform.position - ball.transform.position;
+        aim.y = 0;
+        Vector3 target = ball.transform.position - aim.normalized * aimOffset;
+        Vector3 direction = target - shooter.transform.position;
+        direction.y = 0;
+
+        shooter.GetComponent<Rigidbody>().velocity = direction.normalized * GlobalGameManager.maxDistance * GlobalGameManager.p2TeamPower;
+
+        opponentCanShoot = false;
+        ggm.StartCoroutine(ggm.ManagePostShoot("Opponent"));
+    }
+
+    /// <summary>
+    /// Moves the computer's caps over time seconds to the formation's positions on the side
+    /// opposite the player's; isOpponentReady is off meanwhile.
+    /// </summary>
+    public IEnumerator ChangeFormation(int formIndex, float time)
+    {
+        GlobalGameManager.isOpponentReady = false;
+
+        int side = -GlobalGameManager.isHome;
+        Formation form = FormationsManager.GetFormationByIndex(formIndex);
+        Vector3[] from = new Vector3[opponentTeam.Length];
+        Vector3[] to = new Vector3[opponentTeam.Length];
+
+        for (int i = 0; i < opponentTeam.Length; i++)
+        {
+            from[i] = opponentTeam[i].transform.position;
+            to[i] = new Vector3(form.capsPositions[i].x * side, from[i].y, form.capsPositions[i].z);
+            opponentTeam[i].GetComponent<Rigidbody>().velocity = Vector3.zero;
+        }
+
+        float t = 0;
+        while (t < time)
+        {
+            t += Time.deltaTime;
+            for (int i = 0; i < opponentTeam.Length; i++)
+            {
+                opponentTeam[i].transform.position = Vector3.Lerp(from[i], to[i], t / time);
+            }
+            yield return null;
+        }
+
+        for (int i = 0; i < opponentTeam.Length; i++)
+        {
+            opponentTeam[i].transform.position = to[i];
+        }
+
+        GlobalGameManager.isOpponentReady = true;
+    }
+}

@@ -1,0 +1,215 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine.UI;
+using Xunit;
+using Random = UnityEngine.Random;
+
+public class FrontWorldCupTests : GameTest
+{
+    const int player = 5;
+
+    // Every Random.Range gives its minimum: simulated matches end 0-0 and each coin flip
+    // (Range(0, 100) > 49) goes to the second team of the pairing.
+    class Lowest : System.Random
+    {
+        public override int Next(int minValue, int maxValue)
+        {
+            return minValue;
+        }
+    }
+
+    // A cup of eight groups of four (group g holds teams 4g..4g+3, the player's team 5 second in
+    // group B), at the given stage, its next match first-goal-wins.
+    static WorldCupData Cup(int round, int level)
+    {
+        WorldCupData wcd = new WorldCupData();
+        wcd.isNotFilled = false;
+        wcd.worldCupTeamPlayer = player;
+        wcd.currentRound = round;
+        wcd.worldCupLevel = level;
+        List<int>[] groups = new List<int>[8];
+        for (int g = 0; g < 8; g++)
+        {
+            groups[g] = new List<int> { 4 * g, 4 * g + 1, 4 * g + 2, 4 * g + 3 };
+            foreach (int t in groups[g])
+            {
+                wcd.teamsPoints.Add(t, 0);
+            }
+        }
+        wcd.worldCupGroupA = groups[0];
+        wcd.worldCupGroupB = groups[1];
+        wcd.worldCupGroupC = groups[2];
+        wcd.worldCupGroupD = groups[3];
+        wcd.worldCupGroupE = groups[4];
+        wcd.worldCupGroupF = groups[5];
+        wcd.worldCupGroupG = groups[6];
+        wcd.worldCupGroupH = groups[7];
+        NextMatchData nmd = new NextMatchData();
+        nmd.gameMode = 5;
+        nmd.gr = GameRules.OneGoal;
+        FilesOperations.SaveNextMatchData(nmd);
+        return wcd;
+    }
+
+    // From the world cup scene: Play, one goal by the player or the opponent (with the dice
+    // fixed low while the match ends), then back to the world cup.
+    static void PlayMatch(bool playerScores)
+    {
+        Run("click btnPlay", "wait 8");
+        Assert.Equal("2.0_Game-c#", Front.Scene);
+        // The player shoots at the trigger tagged opponentGoalTrigger: the other one when away.
+        bool home = FilesOperations.ReadNextMatchData().isHome == 1;
+        FieldInfo dice = typeof(Random).GetField("rng", BindingFlags.NonPublic | BindingFlags.Static);
+        dice.SetValue(null, new Lowest());
+        try
+        {
+            Run("trigger Ball " + (playerScores == home ? "opponentGoalTrigger" : "playerGoalTrigger"), "wait 5");
+        }
+        finally
+        {
+            Random.InitState(Environment.TickCount);
+        }
+        Run("click btnMultiFunction", "wait 1.5");
+        Assert.Equal("2.0_WorldCup-c#", Front.Scene);
+    }
+
+    [Fact]
+    public void TheDrawFillsEightGroupsWithThePlayerAndPlayStartsItsMatch()
+    {
+        Front.NotFirstRun();
+        FilesOperations.SetTeamPurchased(0, player);
+        Run("load 2.0_Menu-c#", "click btnWorldCup", "click leagueBtnSelectP1", "wait 1.5",
+            "click teamBtnFormationP1", "wait 1.5", "click btnPlay", "wait 2.5", "click btnRandom", "wait 3");
+        Assert.Equal("2.0_WorldCup-c#", Front.Scene);
+
+        WorldCupData wcd = FilesOperations.ReadWorldCupData();
+        List<int>[] groups = { wcd.worldCupGroupA, wcd.worldCupGroupB, wcd.worldCupGroupC, wcd.worldCupGroupD,
+            wcd.worldCupGroupE, wcd.worldCupGroupF, wcd.worldCupGroupG, wcd.worldCupGroupH };
+        HashSet<int> teams = new HashSet<int>();
+        foreach (List<int> g in groups)
+        {
+            Assert.Equal(4, g.Count);
+            teams.UnionWith(g);
+        }
+        Assert.Equal(32, teams.Count);
+        Assert.Contains(player, teams);
+        Assert.Equal(0, wcd.currentRound);
+        Assert.True(FilesOperations.IsWorldCupStarted());
+
+        // The first matchday pairs each group's first with its second and third with fourth.
+        int[,] pairings = FilesOperations.ReadWorldCupNextRound();
+        Assert.Equal(16, pairings.GetLength(0));
+        Assert.Equal(wcd.worldCupGroupC[2], pairings[5, 0]);
+        Assert.Equal(wcd.worldCupGroupC[3], pairings[5, 1]);
+
+        Run("click btnGo", "wait 1.5");
+        Assert.Equal(TeamsManager.GetTeamByIndex(0, pairings[0, 0]).teamName, Get<Text>("worldCupRound/Match0/Match0LName").text);
+        Run("click btnPlay");
+        NextMatchData nmd = FilesOperations.ReadNextMatchData();
+        Assert.Equal("2.0_Game-c#", Front.Scene);
+        Assert.Equal(player, nmd.p1Team);
+        int row = 0;
+        while (pairings[row, 0] != player && pairings[row, 1] != player)
+        {
+            row++;
+        }
+        Assert.Equal(pairings[row, nmd.isHome == 1 ? 1 : 0], nmd.p2Team);
+    }
+
+    [Fact]
+    public void AGroupMatchAddsThePointsOfEveryPairingAndMovesToTheNextMatchday()
+    {
+        FilesOperations.SaveWorldCupData(Cup(0, -1));
+        Run("load 2.0_WorldCup-c#", "wait 1.5");
+        PlayMatch(true);
+
+        // The player's 1-0 win over team 4, every simulated match 0-0.
+        WorldCupData wcd = FilesOperations.ReadWorldCupData();
+        Assert.Equal(3, wcd.teamsPoints[player]);
+        Assert.Equal(0, wcd.teamsPoints[4]);
+        Assert.Equal(1, wcd.teamsPoints[6]);
+        Assert.Equal(1, wcd.teamsPoints[31]);
+        Assert.Equal(1, wcd.currentRound);
+        Assert.Equal(200, Front.Player.playerSoftCoins);
+
+        // Matchday 2 pairs first with third and fourth with second.
+        int[,] pairings = FilesOperations.ReadWorldCupNextRound();
+        Assert.Equal(new[] { 4, 6, 7, 5 }, new[] { pairings[2, 0], pairings[2, 1], pairings[3, 0], pairings[3, 1] });
+    }
+
+    [Fact]
+    public void TheRoundOf16PairsEachGroupWinnerWithTheNextGroupsRunnerUp()
+    {
+        WorldCupData wcd = Cup(3, 0);
+        for (int g = 0; g < 8; g++)
+        {
+            // The last of each group wins it and the third is runner-up.
+            wcd.teamsPoints[4 * g + 3] = 9;
+            wcd.teamsPoints[4 * g + 2] = 6;
+        }
+        wcd.teamsPoints[player] = 7;
+        FilesOperations.SaveWorldCupData(wcd);
+        Run("load 2.0_WorldCup-c#", "wait 1.5");
+
+        int[,] expected =
+        {
+            { 3, 5 }, { 7, 2 }, { 11, 14 }, { 15, 10 }, { 19, 22 }, { 23, 18 }, { 27, 30 }, { 31, 26 }
+        };
+        Assert.Equal(expected, FilesOperations.ReadWorldCupNextRound());
+        Assert.Equal(16, FilesOperations.ReadWorldCupData().worldCupFirstRoundTeams.Count);
+        Assert.True(Front.Active("worldCupRound/Match7"));
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void AKnockoutRoundTakesThePlayersResultAndSettlesDrawnSimulatedMatchesByTheCoinFlip(bool playerWins)
+    {
+        WorldCupData wcd = Cup(3, 1);
+        wcd.worldCupSecondRoundTeams = new List<int> { 1, player, 2, 3, 4, 6, 7, 8 };
+        FilesOperations.SaveWorldCupData(wcd);
+        FilesOperations.SaveWorldCupNextRound(new int[,] { { 1, player }, { 2, 3 }, { 4, 6 }, { 7, 8 } });
+        Run("load 2.0_WorldCup-c#", "wait 1.5");
+        PlayMatch(playerWins);
+
+        // The simulated 0-0 draws go to the second team, as the coin flip said.
+        int[,] semiFinals = { { playerWins ? player : 1, 3 }, { 6, 8 } };
+        Assert.Equal(semiFinals, FilesOperations.ReadWorldCupNextRound());
+        Assert.Equal(2, FilesOperations.ReadWorldCupData().worldCupLevel);
+        Assert.Equal(playerWins ? 600 : 0, Front.Player.playerSoftCoins);
+        Assert.False(Front.Active("worldCupRound/Match2"));
+    }
+
+    [Fact]
+    public void WinningTheFinalCrownsThePlayerAndOnlyTheWinnersClaimPays()
+    {
+        Front.NotFirstRun();
+        WorldCupData wcd = Cup(3, 3);
+        wcd.worldCupFinalRoundTeams = new List<int> { player, 9 };
+        FilesOperations.SaveWorldCupData(wcd);
+        FilesOperations.SaveWorldCupNextRound(new int[,] { { player, 9 } });
+        Run("load 2.0_WorldCup-c#", "wait 1.5");
+        PlayMatch(true);
+
+        string champion = TeamsManager.GetTeamByIndex(0, player).teamName.ToUpper();
+        Assert.Equal(Front.Say(226).Replace("#VAR#", champion), Get<Text>("winnerMessageLabel").text);
+        Assert.Equal(1000, Front.Player.playerSoftCoins);
+        Run("click btnClaim");
+        Assert.Equal("2.0_Menu-c#", Front.Scene);
+        Assert.Equal(1000 + 5000, Front.Player.playerSoftCoins);
+        Assert.Equal(3 + 10, Front.Player.playerHardCoins);
+        Assert.True(FilesOperations.ReadWorldCupData().worldCupRewardClaimed);
+
+        // A cup another team won: the claim only goes back to the menu.
+        wcd = Cup(3, 4);
+        wcd.worldCupEnded = true;
+        wcd.worldCupTeamWinner = 9;
+        FilesOperations.SaveWorldCupData(wcd);
+        Run("load 2.0_WorldCup-c#", "wait 1.5");
+        Assert.Equal("Menu", Get<Text>("btnClaimLabel").text);
+        Run("click btnClaim");
+        Assert.Equal("2.0_Menu-c#", Front.Scene);
+        Assert.Equal(1000 + 5000, Front.Player.playerSoftCoins);
+    }
+}
