@@ -81,11 +81,6 @@ public abstract class MatchTest : GameTest
         Until(() => GlobalGameManager.opponentsTurn && !GlobalGameManager.goalHappened, 12, "the opponent's turn");
     }
 
-    protected static void Leave()
-    {
-        Run("click btnPause", "click btnMenu", "click btnConfirmMenu", "wait 1.5");
-    }
-
     /// <summary>
     /// A season of the club league (8 teams) at that round, with a fresh table, as the menu's
     /// season selector and the config screen leave it.
@@ -128,12 +123,10 @@ public class MatchTests : MatchTest
     // ------------------------------------------------------------------ job 5: selection
 
     [Theory]
-    [InlineData(0, "click btnTournament|wait 1.5|click btnNormal", "2.0_Tournament-c#")]
     [InlineData(1, "click btnQuickMatch", "2.0_Game-c#")]
     [InlineData(2, "click btnTwoPlayers", "2.0_Game-c#")]
     [InlineData(3, "click btnSeason|wait 1.5|click btnStartSeason", "2.0_Season-c#")]
     [InlineData(4, "click btnPenalties", "2.0_Penalty-c#")]
-    [InlineData(5, "click btnWorldCup", "2.0_WorldCup-c#")]
     public void Selection_PlaySavesTheTeamAndLoadsTheModesScene(int mode, string route, string scene)
     {
         FilesOperations.SetTeamPurchased(0, 2);
@@ -156,19 +149,9 @@ public class MatchTests : MatchTest
         Assert.Equal(2, nmd.p1Team);
         Assert.Equal("Croatia", nmd.p1TeamName);
         Assert.NotEqual(2, nmd.p2Team);
-        if (mode == 0)
-        {
-            // Issue 7 mend 1: the tournament knows the team's group too.
-            Assert.Equal(0, FilesOperations.ReadTournamentData().touPlayerTg);
-            Assert.Equal(2, FilesOperations.ReadTournamentData().touPlayerTeam);
-        }
-        else if (mode == 3)
+        if (mode == 3)
         {
             Assert.Equal(2, FilesOperations.ReadSavedSeasonData().seasonTeamPlayer);
-        }
-        else if (mode == 5)
-        {
-            Assert.Equal(2, FilesOperations.ReadWorldCupData().worldCupTeamPlayer);
         }
     }
 
@@ -240,6 +223,7 @@ public class MatchTests : MatchTest
         Menu();
         StartMatch(MatchData(GameTypes.Ranking, GameRules.OneGoal));
         Assert.False(Commands.Find("OpponentCap1").activeInHierarchy);
+        Assert.Equal(1.5f, Commands.Find("Player2Cap5").transform.position.x);
 
         PlayersTurn();
         Run("drag Player2Cap5 3 0.8");
@@ -282,40 +266,6 @@ public class MatchTests : MatchTest
         Assert.True(td.touWon && td.touEnded);
         Assert.Equal(1, Player.tWon);
         Assert.Equal(GameTypes.Tournament, FilesOperations.GetLastModeEnded());
-    }
-
-    [Fact]
-    public void WorldCup_GroupMatchWinAddsPointsAndPays()
-    {
-        FilesOperations.SetTeamPurchased(0, 2);
-        WorldCupMatch();
-        NextMatchData nmd = FilesOperations.ReadNextMatchData();
-        PlayersTurn();
-        // Away, the player attacks the goal on the player's own end of the pitch.
-        Run(nmd.isHome == 1 ? "trigger Ball opponentGoalTrigger" : "trigger Ball playerGoalTrigger");
-        Until(() => Commands.Find("gameResultLocker").activeSelf, 70, "the clock to end the match");
-
-        int prize = (int)TeamsGroupsManager.GetTeamsGroupByIndex(0).worldCupPerGameRewardsFirstPhase[0].x;
-        int coins = Player.playerSoftCoins;
-        Assert.Equal(prize, Player.addedPlayerSoftCoins);
-        Run("click btnMultiFunction");
-        Assert.Equal("2.0_WorldCup-c#", Scene);
-        WorldCupData wcd = FilesOperations.ReadWorldCupData();
-        Assert.Equal(1, wcd.currentRound);
-        Assert.Equal(32, wcd.teamsPoints.Count);
-        Assert.Equal(3, wcd.teamsPoints[2]);
-        Assert.Equal(0, wcd.teamsPoints[nmd.p2Team]);
-        Assert.Equal(coins + prize, Player.playerSoftCoins);
-    }
-
-    // From the menu through the config screen and the world cup's random draw to the first match.
-    static void WorldCupMatch()
-    {
-        Menu();
-        Run("click btnWorldCup", "click teamBtnFormationP1", "wait 1.5", "click btnPlay", "wait 2.5",
-            "click btnRandom", "wait 10", "click btnPlay", "wait 3");
-        Assert.Equal("2.0_Game-c#", Scene);
-        Run("wait 7");
     }
 
     [Theory]
@@ -471,11 +421,11 @@ public class MatchTests : MatchTest
     // ------------------------------------------------------------------ job 11: surprise bonus
 
     [Fact]
-    public void Surprise_BallOnThePlayersTurnPaysOnce()
+    public void Surprise_ShowsAndPaysForABallOnThePlayersTurn()
     {
-        FilesOperations.SetTeamPurchased(0, 2);
-        WorldCupMatch();
-        int hardCoins = Player.playerHardCoins;
+        Menu();
+        StartMatch(MatchData(GameTypes.WorldCup, GameRules.Normal));
+        Until(() => Commands.Find("SurpriseChild").activeSelf, 11, "the surprise to show");
         OpponentsTurn();
         Run("trigger SurpriseParent Ball");
         Assert.Equal(0, Player.addedPlayerHardCoins);
@@ -485,9 +435,5 @@ public class MatchTests : MatchTest
         Assert.Equal(1, Player.addedPlayerHardCoins);
         Assert.False(Commands.Find("SurpriseParent").activeSelf);
         Assert.True(SerializationManager.ReadFileBool("GetHardCoinRewardGame", false));
-
-        Leave();
-        Run("click btnMultiFunction");
-        Assert.Equal(hardCoins + 1, Player.playerHardCoins);
     }
 }

@@ -210,9 +210,10 @@ public class FrontMenuTests : GameTest
     public void SceneSettingsReachGlobalConfigurationAndTestSwitchesAct()
     {
         Front.NotFirstRun();
-        Run("load 2.0_Menu-c#", "set ObjectsInGame torqueForce 40", "set ObjectsInGame gameTimer 120", "wait 0.1");
+        // Values read at a match's end or a spin only, so later tests' matches keep theirs.
+        Run("load 2.0_Menu-c#", "set ObjectsInGame torqueForce 40", "set ObjectsInGame quickMatchReward 250", "wait 0.1");
         Assert.Equal(40, GlobalConfiguration.rouletteTorqueForce);
-        Assert.Equal(120, GlobalConfiguration.gameTimer);
+        Assert.Equal(250, GlobalConfiguration.quickMatchReward);
         Assert.Equal(100, GlobalConfiguration.freeScRewardAmount);
         Assert.Equal(5, GlobalConfiguration.formationHcPrice);
 

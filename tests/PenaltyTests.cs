@@ -34,6 +34,7 @@ public class PenaltyTests : MatchTest
         Run("click btnPenalties", "click leagueBtnSelectP1", "wait 1.5", "click btnPlay", "wait 2.5");
         Assert.Equal("2.0_Penalty-c#", Scene);
         Run("wait 7");
+        Assert.Equal(GlobalGameManager.penaltyKickBallPosition, Commands.Find("Ball").transform.position);
 
         for (int i = 0; i < 5; i++)
         {

@@ -8,13 +8,8 @@ public class SeasonTests : MatchTest
     [Fact]
     public void SeasonRound_PlayersResultAndTheOthersFillTheTable()
     {
-        FilesOperations.SetTeamPurchased(1, 0);
+        NewSeason(0, 0);
         Menu();
-        // The menu's selector opens on the last league used (0, not owned): the club league is next.
-        Run("click btnSeason", "wait 1.5", "click btnRight", "click btnStartSeason", "click teamBtnFormationP1", "wait 1.5",
-            "click btnPlay", "wait 2.5");
-        Assert.Equal("2.0_Season-c#", Scene);
-
         NextMatchData nmd = SeasonMatch(GameRules.OneGoal);
         Run(nmd.isHome == 1 ? "trigger Ball opponentGoalTrigger" : "trigger Ball playerGoalTrigger", "wait 2");
         Run("click btnMultiFunction");
