@@ -16,11 +16,13 @@ public class OpponentAI : MonoBehaviour
     private GameObject[] opponentTeam;
     private GameObject ball;
     private GlobalGameManager ggm;
+    private PlayerAI playerAI;
 
     void Awake()
     {
         // The static outlives the last match; the computer waits for its first turn.
         opponentCanShoot = false;
+        playerAI = GameObject.FindGameObjectWithTag("playerAI").GetComponent<PlayerAI>();
     }
 
     void Start()
@@ -76,40 +78,10 @@ public class OpponentAI : MonoBehaviour
 
     /// <summary>
     /// Moves the computer's caps over time seconds to the formation's positions on the side
-    /// opposite the player's; isOpponentReady is off meanwhile.
+    /// opposite the player's; PlayerAI's move sets isOpponentReady for a team other than its own.
     /// </summary>
     public IEnumerator ChangeFormation(int formIndex, float time)
     {
-        GlobalGameManager.isOpponentReady = false;
-
-        int side = -GlobalGameManager.isHome;
-        Formation form = FormationsManager.GetFormationByIndex(formIndex);
-        Vector3[] from = new Vector3[opponentTeam.Length];
-        Vector3[] to = new Vector3[opponentTeam.Length];
-
-        for (int i = 0; i < opponentTeam.Length; i++)
-        {
-            from[i] = opponentTeam[i].transform.position;
-            to[i] = new Vector3(form.capsPositions[i].x * side, from[i].y, form.capsPositions[i].z);
-            opponentTeam[i].GetComponent<Rigidbody>().velocity = Vector3.zero;
-        }
-
-        float t = 0;
-        while (t < time)
-        {
-            t += Time.deltaTime;
-            for (int i = 0; i < opponentTeam.Length; i++)
-            {
-                opponentTeam[i].transform.position = Vector3.Lerp(from[i], to[i], t / time);
-            }
-            yield return null;
-        }
-
-        for (int i = 0; i < opponentTeam.Length; i++)
-        {
-            opponentTeam[i].transform.position = to[i];
-        }
-
-        GlobalGameManager.isOpponentReady = true;
+        return playerAI.ChangeFormation(opponentTeam, formIndex, time, -GlobalGameManager.isHome);
     }
 }

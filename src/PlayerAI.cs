@@ -37,7 +37,7 @@ public class PlayerAI : MonoBehaviour
     /// <summary>
     /// Moves the team's caps over time seconds to the formation's positions, x mirrored by side
     /// (1 plays on the home half, -1 on the other). The team's ready flag in GlobalGameManager
-    /// (isPlayerReady for playerTeam, isOpponentReady for player2Team) is off meanwhile.
+    /// (isPlayerReady for playerTeam, isOpponentReady for player2Team and the computer's caps) is off meanwhile.
     /// </summary>
     public IEnumerator ChangeFormation(GameObject[] team, int formIndex, float time, int side)
     {
