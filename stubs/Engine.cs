@@ -78,23 +78,26 @@ namespace UnityEngine
 
         public static void Clear()
         {
+            DropScene();
+            pendingScene = null;
+            building = false;
+            Time.Reset();
+        }
+
+        // Disables and drops every object with its coroutines, invokes and tweens.
+        static void DropScene()
+        {
             DestroyObjects(new List<GameObject>(objects));
             coroutines.Clear();
             timers.Clear();
             tickers.Clear();
-            pendingScene = null;
-            building = false;
-            Time.Reset();
         }
 
         static void LoadPendingScene()
         {
             string name = pendingScene;
             pendingScene = null;
-            DestroyObjects(new List<GameObject>(objects));
-            coroutines.Clear();
-            timers.Clear();
-            tickers.Clear();
+            DropScene();
             SceneManager.SetActive(name);
             building = true;
             try
