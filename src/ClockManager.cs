@@ -18,10 +18,7 @@ public class ClockManager : MonoBehaviour
 
     void Awake()
     {
-        // Saved as text because the ticks do not fit an int.
-        object saved = SerializationManager.ReadFileObject(clockKey, null);
-        if (saved == null || !long.TryParse(saved.ToString(), out endTicks))
-            endTicks = 0;
+        endTicks = System.Convert.ToInt64(SerializationManager.ReadFileObject(clockKey, 0L));
     }
 
     void Update()
@@ -64,6 +61,6 @@ public class ClockManager : MonoBehaviour
     void SaveEnd(long ticks)
     {
         endTicks = ticks;
-        SerializationManager.SaveFile(clockKey, ticks.ToString());
+        SerializationManager.SaveFile(clockKey, ticks);
     }
 }
