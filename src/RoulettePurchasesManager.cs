@@ -1,22 +1,19 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
-/// Shows the saved roulette ticket count. Buying tickets would go through a store, which this game
-/// has none of, so nothing is sold here.
+/// Keeps the menu's spin button in step with the saved roulette tickets. Buying tickets would go
+/// through a store, which this game has none of, so nothing is sold here.
 /// </summary>
 public class RoulettePurchasesManager : MonoBehaviour
 {
-    [Header("Labels")]
-    public Text ticketsLabel;
-
-    void OnEnable()
+    // Start runs after MainMenuManager.OnEnable, so a first run's granted tickets count.
+    void Start()
     {
         ReloadData();
     }
 
     public void ReloadData()
     {
-        ticketsLabel.text = FilesOperations.ReadSavedPlayerData().playerTickets.ToString();
+        GetComponent<MainMenuManager>().btnSpin.interactable = FilesOperations.ReadSavedPlayerData().playerTickets > 0;
     }
 }

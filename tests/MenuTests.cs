@@ -131,13 +131,16 @@ public class FrontMenuTests : GameTest
         Assert.True(Front.Active("waitTimeGroup"));
         Assert.StartsWith("00:0", Get<Text>("waitTimeLabel").text);
         Assert.Equal(0, Front.Player.playerTickets);
+        // With no ticket the spin is refused.
+        Run("click btnRoulette", "click btnSpin");
+        Assert.Equal(0, Front.Player.playerTickets);
         Commands.realTime = true;
         Run("wait 2.5");
         Commands.realTime = false;
         Run("wait 1");
         Assert.Equal(1, Front.Player.playerTickets);
         Assert.False(FilesOperations.ReadDailyRewardClockRunning());
-        Assert.Equal("1", Get<Text>("ticketsLabel").text);
+        Assert.True(Get<Button>("btnSpin").interactable);
     }
 
     [Fact]
