@@ -423,6 +423,9 @@ public class MainMenuManager : MonoBehaviour
                 // execution continues and also fades in the selector below.
                 if (ssd.seasonRewardClaimed == false)
                 {
+                    matchData.p1TeamGroup = ssd.seasonTeamGroup;
+                    matchData.p1Team = ssd.seasonTeamPlayer;
+                    FilesOperations.SaveNextMatchData(matchData);
                     loadingPanel.SetActive(true);
                     SceneManager.LoadScene("2.0_Rewards-c#");
                 }

@@ -282,8 +282,7 @@ public class RewardsManager : MonoBehaviour
 
     void ProcessTrophies()
     {
-        // Records are read back using the player's match group, which may differ from the season
-        // group the records were saved under.
+        // Records are read back under the match's group, which is the season's group.
         sr = FilesOperations.ReadSeasonRecords(nmd.p1TeamGroup);
         winnerTeamIcon.sprite = TeamsManager.GetTeamIcon(sr.seasonTeamsGroup, sr.seasonTeam);
 

@@ -64,8 +64,12 @@ public class FrontRewardsTests : GameTest
         Assert.Equal("2.0_Menu-c#", Front.Scene);
         Assert.Equal(1200, Front.Player.playerSoftCoins);
 
+        // The menu's season button reaches the rewards of the season's own group and team.
         EndSeason(0);
-        Run("load 2.0_Rewards-c#", "wait 0.1");
+        Run("load 2.0_Menu-c#", "click btnSeason", "wait 0.1");
+        Assert.Equal("2.0_Rewards-c#", Front.Scene);
+        Assert.Equal(Front.Say(172), Get<Text>("rewardsMessage").text);
+        Assert.Equal(2500.ToString("N0"), Get<Text>("priceAmountLabel").text);
         Assert.True(Get<Toggle>("tglSeasonWinner").isOn);
         Run("click btnMultiFunction");
         Assert.Equal("2.0_Menu-c#", Front.Scene);
