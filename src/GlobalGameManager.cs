@@ -942,7 +942,7 @@ public class GlobalGameManager : MonoBehaviour
         {
 
             StartCoroutine(
-                playerAIController.GetComponent<PlayerAI>().ChangeFormation(PlayerAI.playerTeam, p1Formation, 1f, 1)
+                playerAIController.GetComponent<PlayerAI>().ChangeFormation(PlayerAI.playerTeam, p1Formation, 1f, isHome)
             );
             StartCoroutine(
                 opponentAIController.GetComponent<OpponentAI>().ChangeFormation(Random.Range(0, FormationsManager.forms.Count), 1f)
@@ -1234,6 +1234,7 @@ public class GlobalGameManager : MonoBehaviour
             if (PenaltyController.playerGoals > PenaltyController.opponentGoals)
             {
                 spd.pWon++;
+                addedMoney = GlobalConfiguration.penaltiesReward;
             }
             else if (PenaltyController.playerGoals < PenaltyController.opponentGoals)
             {
@@ -1759,7 +1760,7 @@ public class GlobalGameManager : MonoBehaviour
 
         if (playerFoul)
         {
-            StartCoroutine(playerAIController.GetComponent<PlayerAI>().ChangeFormation(PlayerAI.playerTeam, 4, 0.6f, 1));
+            StartCoroutine(playerAIController.GetComponent<PlayerAI>().ChangeFormation(PlayerAI.playerTeam, 4, 0.6f, isHome));
 
             if (matchData.gameMode == (int)GameTypes.QuickMatch || matchData.gameMode == (int)GameTypes.Tournament || matchData.gameMode == (int)GameTypes.Season)
             {
@@ -1780,7 +1781,7 @@ public class GlobalGameManager : MonoBehaviour
             }
             else if(matchData.gameMode == (int)GameTypes.Ranking)
             {
-                StartCoroutine(playerAIController.GetComponent<PlayerAI>().ChangeFormation(PlayerAI.player2Team, 4, 0.6f, 1));
+                StartCoroutine(playerAIController.GetComponent<PlayerAI>().ChangeFormation(PlayerAI.player2Team, 4, 0.6f, -isHome));
             }
         }
 

@@ -366,6 +366,35 @@ public class MatchTests : MatchTest
     }
 
     [Fact]
+    public void GoalsAndFouls_SendEachSidesCapsBackToItsOwnHalf()
+    {
+        // Away, the player's caps stand on x > 0 after a goal and after the player's foul.
+        Menu();
+        StartMatch(MatchData(GameTypes.WorldCup, GameRules.Normal, isHome: -1));
+        Run("trigger Ball opponentGoalTrigger", "wait 2");
+        Assert.All(Caps("PlayerCap"), x => Assert.True(x > 0));
+        PlayersTurn();
+        Run("drag PlayerCap5 3 0.8", "collide PlayerCap5 OpponentCap5");
+        OpponentsTurn();
+        Assert.All(Caps("PlayerCap"), x => Assert.True(x > 0));
+
+        // Two players: after player two's foul, player two's caps stand on x > 0.
+        Menu();
+        StartMatch(MatchData(GameTypes.Ranking, GameRules.Normal));
+        PlayersTurn();
+        Run("drag PlayerCap5 -3 0.8");
+        OpponentsTurn();
+        Run("drag Player2Cap5 3 0.8", "collide Player2Cap5 PlayerCap5");
+        PlayersTurn();
+        Assert.All(Caps("Player2Cap"), x => Assert.True(x > 0));
+    }
+
+    static float[] Caps(string prefix)
+    {
+        return Enumerable.Range(1, 5).Select(i => Commands.Find(prefix + i).transform.position.x).ToArray();
+    }
+
+    [Fact]
     public void Fouls_NoneUnderTheNoFoulsRule()
     {
         Menu();

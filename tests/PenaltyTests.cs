@@ -31,6 +31,7 @@ public class PenaltyTests : MatchTest
     {
         FilesOperations.SetTeamPurchased(0, 2);
         Menu();
+        int coins = Player.playerSoftCoins;
         Run("click btnPenalties", "click leagueBtnSelectP1", "wait 1.5", "click btnPlay", "wait 2.5");
         Assert.Equal("2.0_Penalty-c#", Scene);
         Run("wait 7");
@@ -48,12 +49,17 @@ public class PenaltyTests : MatchTest
         Until(() => Scene == "2.0_Menu-c#", 3, "the menu");
         Assert.Equal(1, Player.pWon);
         Assert.Equal(0, FilesOperations.ReadTeamData(0, 2).matchsPlayed);
+
+        // The win pays penaltiesReward once, folded in by the menu.
+        Run("wait 1", "load 2.0_Menu-c#", "wait 1");
+        Assert.Equal(coins + GlobalConfiguration.penaltiesReward, Player.playerSoftCoins);
     }
 
     [Fact]
     public void Shootout_GoesOnInSuddenDeathWhileLevel()
     {
         Menu();
+        int coins = Player.playerSoftCoins;
         StartMatch(MatchData(GameTypes.Penalties, GameRules.Normal));
         for (int i = 0; i < 5; i++)
         {
@@ -70,5 +76,7 @@ public class PenaltyTests : MatchTest
         Assert.True(GlobalGameManager.gameIsFinished);
         Until(() => Scene == "2.0_Menu-c#", 3, "the menu");
         Assert.Equal(1, Player.pLose);
+        Run("wait 1");
+        Assert.Equal(coins, Player.playerSoftCoins);
     }
 }
