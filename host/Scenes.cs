@@ -225,6 +225,8 @@ public static class Scenes
             element.AddComponent<LeagueElement>().btn = element.transform.GetChild(0).GetComponent<Button>();
         }
         Wire(lgm);
+        // The teams panel on the teams groups' object, its text a child of it.
+        Wire(lgm.teamsGroups.AddComponent<TeamsPanel>(), lgm.teamsGroups.transform);
 
         // One formation element a formation; its widgets are its children ("Formation2/btnHcPurchase").
         for (int i = 0; i < FormationsManager.forms.Count; i++)

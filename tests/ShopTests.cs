@@ -54,25 +54,28 @@ public class FrontShopTests : GameTest
     }
 
     [Fact]
-    public void ShopFiguresOfATeamFollowItsUpgradeStep()
+    public void TheTeamsPanelListsTheChosenLeaguesTeamsWithTheirShopFigures()
     {
-        Vector3 baseStats = TeamsGroupsManager.GetTeamsGroupByIndex(1).teamBasicStats[3];
+        Front.NotFirstRun();
         TeamData td = new TeamData();
         td.isPurchased = true;
         td.currentStatsEvoIndex = 2;
         FilesOperations.SaveTeamData(td, 1, 3);
+        Run("load 2.0_Shop-c#", "wait 0.1", "click btnLeague1");
 
-        ShopData.UpdateShopData(1, 3);
-        Assert.Equal(TeamsManager.GetTeamByIndex(1, 3).teamName, ShopData.teamName);
-        Assert.Equal(baseStats, ShopData.baseStats);
-        Assert.Equal(baseStats + new Vector3(1, 1, 1), ShopData.elementStats);
-        Assert.Equal(baseStats + new Vector3(2, 1, 1), ShopData.nextStepStats);
-        Assert.Equal(3, ShopData.upgradeHcPrice);
-        Assert.Equal(baseStats + new Vector3(5, 5, 5), ShopData.maxStats);
-
+        string[] lines = Get<Text>("teamsLabel").text.Split('\n');
+        Assert.Equal(TeamsManager.GetTeamsInFolder(1).Count, lines.Length);
+        Vector3 stats = TeamsGroupsManager.GetTeamsGroupByIndex(1).teamBasicStats[3];
+        Assert.Equal(TeamsManager.GetTeamByIndex(1, 3).teamName + ": owned, " + (stats + new Vector3(1, 1, 1))
+            + ", next " + (stats + new Vector3(2, 1, 1)) + " for 3 hc, max " + (stats + new Vector3(5, 5, 5)), lines[3]);
         // A team without a record shows its base figures and the first step's price.
-        ShopData.UpdateShopData(1, 4);
-        Assert.Equal(TeamsGroupsManager.GetTeamsGroupByIndex(1).teamBasicStats[4], ShopData.elementStats);
-        Assert.Equal(2, ShopData.upgradeHcPrice);
+        stats = TeamsGroupsManager.GetTeamsGroupByIndex(1).teamBasicStats[4];
+        Assert.Equal(TeamsManager.GetTeamByIndex(1, 4).teamName + ": not owned, " + stats
+            + ", next " + (stats + new Vector3(1, 0, 0)) + " for 2 hc, max " + (stats + new Vector3(5, 5, 5)), lines[4]);
+
+        Run("click btnLeague0");
+        lines = Get<Text>("teamsLabel").text.Split('\n');
+        Assert.Equal(TeamsManager.GetTeamsInFolder(0).Count, lines.Length);
+        Assert.StartsWith(TeamsManager.GetTeamByIndex(0, 0).teamName + ": not owned, ", lines[0]);
     }
 }
