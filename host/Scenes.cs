@@ -174,6 +174,14 @@ public static class Scenes
         ggm.gameObject.AddComponent<AudioSource>();
         ggm.referee = referee;
         ggm.playerBasket = basket;
+        // The result, pause and leave panels hold the widgets the code shows with them.
+        ggm.gameResultLocker = Off(Place("gameResultLocker"));
+        Inside(ggm, ggm.gameResultLocker.transform, "winnerImage", "statusLabel", "btnMultiFunction");
+        Inside(ggm, ggm.btnMultiFunction.transform, "btnMultiFunctionLabel");
+        ggm.pauseGroup = Off(Place("pauseGroup"));
+        Inside(ggm, ggm.pauseGroup.transform, "btnMenu", "btnContinue");
+        ggm.loseAlertGroup = Off(Place("loseAlertGroup"));
+        Inside(ggm, ggm.loseAlertGroup.transform, "btnConfirmMenu");
         Wire(ggm);
         if (penalties)
         {
@@ -187,10 +195,17 @@ public static class Scenes
         Off(Place("messagesLocker", typeof(Button)));
         Wire(Add<MessagesManager>("MessagesManager"));
         WorldCupManager wcm = Add<WorldCupManager>("WorldCupManager");
+        // Each panel holds the widgets the code uses while it shows; btnMenu and winnerFx, which
+        // the code shows and hides on its own, stay at the root.
+        wcm.worldCupInit = Add<CanvasGroup>("worldCupInit");
+        Inside(wcm, wcm.worldCupInit.transform, "btnReal", "btnRandom");
         // The panels holding cards start hidden, so the cards read the round when a panel shows.
         wcm.worldCupGroups = Cards("worldCupGroups");
+        Inside(wcm, wcm.worldCupGroups.transform, "btnGo");
         wcm.worldCupRound = Cards("worldCupRound");
-        wcm.btnClaim = Place("btnClaim", typeof(Button)).GetComponent<Button>();
+        Inside(wcm, wcm.worldCupRound.transform, "btnPlay");
+        wcm.worldCupWinner = Add<CanvasGroup>("worldCupWinner");
+        Inside(wcm, wcm.worldCupWinner.transform, "winnerTeamIcon", "winnerMessageLabel", "winnerHcScIcon", "btnClaim", "btnDouble");
         Child(wcm.btnClaim.transform, "btnClaimLabel", typeof(Text));
         Wire(wcm);
         Settings(Add<ObjectsInGame>("ObjectsInGame"));
@@ -277,6 +292,16 @@ public static class Scenes
         story.messageLabel = Child(story.panel.transform, id + "Message", typeof(Text)).GetComponent<Text>();
         Child(story.panel.transform, "btnClose" + id, typeof(Button)).GetComponent<Button>().onClick.AddListener(sm.HideStory);
         return story;
+    }
+
+    // Fills the named fields of c with new objects under parent, as Wire would.
+    static void Inside(Component c, Transform parent, params string[] fields)
+    {
+        foreach (string name in fields)
+        {
+            FieldInfo f = c.GetType().GetField(name);
+            f.SetValue(c, Make(f.FieldType, name, parent));
+        }
     }
 
     // A stat bar of ten toggles; each toggle's graphic is its own Image.

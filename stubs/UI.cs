@@ -51,6 +51,19 @@ namespace UnityEngine.UI
     public class Selectable : MonoBehaviour
     {
         public bool interactable { get; set; } = true;
+
+        // Its own flag and every enabled CanvasGroup on it or above it allow interaction.
+        public bool IsInteractable()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
+                {
+                    if (g.enabled && !g.interactable) return false;
+                }
+            }
+            return interactable;
+        }
     }
 
     public class Button : Selectable

@@ -80,7 +80,7 @@ public class FrontWorldCupTests : GameTest
         Front.NotFirstRun();
         FilesOperations.SetTeamPurchased(0, player);
         Run("load 2.0_Menu-c#", "click btnWorldCup", "click leagueBtnSelectP1", "wait 1.5",
-            "click teamBtnFormationP1", "wait 1.5", "click btnPlay", "wait 2.5", "click btnRandom", "wait 3");
+            "click teamBtnFormationP1", "wait 1.5", "click btnPlay", "wait 3.5", "click btnRandom", "wait 3");
         Assert.Equal("2.0_WorldCup-c#", Front.Scene);
 
         WorldCupData wcd = FilesOperations.ReadWorldCupData();
@@ -121,7 +121,7 @@ public class FrontWorldCupTests : GameTest
     public void AGroupMatchAddsThePointsOfEveryPairingAndMovesToTheNextMatchday()
     {
         FilesOperations.SaveWorldCupData(Cup(0, -1));
-        Run("load 2.0_WorldCup-c#", "wait 1.5");
+        Run("load 2.0_WorldCup-c#", "wait 1.5", "click btnGo", "wait 1.5");
         PlayMatch(true);
 
         // The player's 1-0 win over team 4, every simulated match 0-0.
