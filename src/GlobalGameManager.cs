@@ -1426,11 +1426,11 @@ public class GlobalGameManager : MonoBehaviour
                 // runs.
                 if (p1Goals > p2Goals)
                 {
-                    wcd.worldCupTeamWinner = matchData.isHome == 1 ? matchData.p1Team : matchData.p2Team;
+                    wcd.worldCupTeamWinner = matchData.p1Team;
                 }
                 else
                 {
-                    wcd.worldCupTeamWinner = matchData.isHome == 1 ? matchData.p2Team : matchData.p1Team;
+                    wcd.worldCupTeamWinner = matchData.p2Team;
                 }
 
                 wcd.worldCupEnded = true;
@@ -1628,7 +1628,8 @@ public class GlobalGameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Same as AddMoney for hard coins: replaces the pending value, and zero does nothing.
+    /// Adds the amount to the pending hard-coin award, so a surprise coin won in the match is kept.
+    /// Zero does nothing.
     /// </summary>
     void AddHardMoney(int hardMoneyAmount)
     {
@@ -1636,7 +1637,7 @@ public class GlobalGameManager : MonoBehaviour
         if (hardMoneyAmount == 0) return;
 
         spd = FilesOperations.ReadSavedPlayerData();
-        spd.addedPlayerHardCoins = hardMoneyAmount;
+        spd.addedPlayerHardCoins += hardMoneyAmount;
         FilesOperations.SavePlayerData(spd);
     }
 

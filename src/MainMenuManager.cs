@@ -370,6 +370,12 @@ public class MainMenuManager : MonoBehaviour
     void WorldCup()
     {
         WorldCupData wcd = FilesOperations.ReadWorldCupData();
+        // A cup ended and claimed is replaced by a new one, which the config scene starts.
+        if (wcd.worldCupEnded && wcd.worldCupRewardClaimed)
+        {
+            wcd = new WorldCupData();
+            FilesOperations.SaveWorldCupData(wcd);
+        }
         matchData.gameMode = 5;
         matchData.p1TeamGroup = 0;
         matchData.p2TeamGroup = 0;

@@ -52,12 +52,23 @@ public class FrontWorldCupTests : GameTest
         return wcd;
     }
 
-    // From the world cup scene: Play, one goal by the player or the opponent (with the dice
-    // fixed low while the match ends), then back to the world cup.
-    static void PlayMatch(bool playerScores)
+    // From the world cup scene: Play, the surprise hit on the player's turn when asked, one goal
+    // by the player or the opponent (with the dice fixed low while the match ends), then back to
+    // the world cup.
+    static void PlayMatch(bool playerScores, bool surprise = false)
     {
         Run("click btnPlay", "wait 8");
         Assert.Equal("2.0_Game-c#", Front.Scene);
+        if (surprise)
+        {
+            // The first turn goes to the side that conceded the last goal, here or in a match before.
+            for (int i = 0; i < 360 && GlobalGameManager.whosTurn != "player"; i++)
+            {
+                Commands.Frames(1);
+            }
+            Run("trigger SurpriseParent Ball", "wait 0.5");
+            Assert.Equal(1, Front.Player.addedPlayerHardCoins);
+        }
         // The player shoots at the trigger tagged opponentGoalTrigger: the other one when away.
         bool home = FilesOperations.ReadNextMatchData().isHome == 1;
         FieldInfo dice = typeof(Random).GetField("rng", BindingFlags.NonPublic | BindingFlags.Static);
@@ -171,24 +182,26 @@ public class FrontWorldCupTests : GameTest
         FilesOperations.SaveWorldCupData(wcd);
         FilesOperations.SaveWorldCupNextRound(new int[,] { { 1, player }, { 2, 3 }, { 4, 6 }, { 7, 8 } });
         Run("load 2.0_WorldCup-c#", "wait 1.5");
-        PlayMatch(playerWins);
+        PlayMatch(playerWins, true);
 
         // The simulated 0-0 draws go to the second team, as the coin flip said.
         int[,] semiFinals = { { playerWins ? player : 1, 3 }, { 6, 8 } };
         Assert.Equal(semiFinals, FilesOperations.ReadWorldCupNextRound());
         Assert.Equal(2, FilesOperations.ReadWorldCupData().worldCupLevel);
         Assert.Equal(playerWins ? 600 : 0, Front.Player.playerSoftCoins);
+        // The quarter-final's hard coin comes on top of the surprise's.
+        Assert.Equal(playerWins ? 2 : 1, Front.Player.playerHardCoins);
         Assert.False(Front.Active("worldCupRound/Match2"));
     }
 
     [Fact]
-    public void WinningTheFinalCrownsThePlayerAndOnlyTheWinnersClaimPays()
+    public void WinningTheFinalAwayCrownsThePlayerAndOnlyTheWinnersClaimPays()
     {
         Front.NotFirstRun();
         WorldCupData wcd = Cup(3, 3);
-        wcd.worldCupFinalRoundTeams = new List<int> { player, 9 };
+        wcd.worldCupFinalRoundTeams = new List<int> { 9, player };
         FilesOperations.SaveWorldCupData(wcd);
-        FilesOperations.SaveWorldCupNextRound(new int[,] { { player, 9 } });
+        FilesOperations.SaveWorldCupNextRound(new int[,] { { 9, player } });
         Run("load 2.0_WorldCup-c#", "wait 1.5");
         PlayMatch(true);
 
@@ -211,5 +224,28 @@ public class FrontWorldCupTests : GameTest
         Run("click btnClaim");
         Assert.Equal("2.0_Menu-c#", Front.Scene);
         Assert.Equal(1000 + 5000, Front.Player.playerSoftCoins);
+    }
+
+    [Fact]
+    public void AfterTheClaimTheWorldCupButtonStartsANewCup()
+    {
+        Front.NotFirstRun();
+        FilesOperations.SetTeamPurchased(0, player);
+        // The cup as the claim leaves it.
+        WorldCupData wcd = Cup(3, 4);
+        wcd.worldCupEnded = true;
+        wcd.worldCupRewardClaimed = true;
+        wcd.worldCupTeamWinner = player;
+        FilesOperations.SaveWorldCupData(wcd);
+        Run("load 2.0_Menu-c#", "click btnWorldCup");
+        Assert.Equal("2.0_Config-c#", Front.Scene);
+
+        Run("click leagueBtnSelectP1", "wait 1.5", "click teamBtnFormationP1", "wait 1.5", "click btnPlay", "wait 2.5",
+            "click btnRandom", "wait 3", "click btnGo", "wait 1.5", "click btnPlay");
+        Assert.Equal("2.0_Game-c#", Front.Scene);
+        wcd = FilesOperations.ReadWorldCupData();
+        Assert.False(wcd.worldCupEnded);
+        Assert.Equal(0, wcd.currentRound);
+        Assert.Equal(player, FilesOperations.ReadNextMatchData().p1Team);
     }
 }
