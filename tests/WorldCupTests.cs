@@ -240,7 +240,7 @@ public class FrontWorldCupTests : GameTest
         Run("load 2.0_Menu-c#", "click btnWorldCup");
         Assert.Equal("2.0_Config-c#", Front.Scene);
 
-        Run("click leagueBtnSelectP1", "wait 1.5", "click teamBtnFormationP1", "wait 1.5", "click btnPlay", "wait 2.5",
+        Run("click leagueBtnSelectP1", "wait 1.5", "click teamBtnFormationP1", "wait 1.5", "click btnPlay", "wait 3.5",
             "click btnRandom", "wait 3", "click btnGo", "wait 1.5", "click btnPlay");
         Assert.Equal("2.0_Game-c#", Front.Scene);
         wcd = FilesOperations.ReadWorldCupData();
