@@ -54,6 +54,15 @@ public abstract class GameTest : IDisposable
         return captured.ToString();
     }
 
+    protected static void Until(Func<bool> done, float seconds, string what)
+    {
+        for (int i = 0; i < seconds / Commands.frameTime && !done(); i++)
+        {
+            Commands.Frames(1);
+        }
+        Assert.True(done(), "Waited in vain for " + what);
+    }
+
     protected static T Get<T>(string name) where T : Component
     {
         return Commands.Find(name).GetComponent<T>();

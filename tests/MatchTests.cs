@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -59,15 +58,6 @@ public abstract class MatchTest : GameTest
     {
         FilesOperations.SaveNextMatchData(nmd);
         Run("load " + (nmd.gameMode == (int)GameTypes.Penalties ? "2.0_Penalty-c#" : "2.0_Game-c#"), "wait 7");
-    }
-
-    protected static void Until(Func<bool> done, float seconds, string what)
-    {
-        for (int i = 0; i < seconds / Commands.frameTime && !done(); i++)
-        {
-            Commands.Frames(1);
-        }
-        Assert.True(done(), "Waited in vain for " + what);
     }
 
     protected static void PlayersTurn()
@@ -424,7 +414,7 @@ public class MatchTests : MatchTest
 
         // After a goal the player's caps line up in the new formation.
         Run("trigger Ball playerGoalTrigger", "wait 2");
-        float[] xs = Enumerable.Range(1, 5).Select(i => Commands.Find("PlayerCap" + i).transform.position.x).OrderBy(x => x).ToArray();
+        float[] xs = Caps("PlayerCap").OrderBy(x => x).ToArray();
         Assert.Equal(new float[] { -5.5f, -4.2f, -4.2f, -4.2f, -4.2f }, xs);
     }
 

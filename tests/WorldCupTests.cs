@@ -62,10 +62,7 @@ public class FrontWorldCupTests : GameTest
         if (surprise)
         {
             // The first turn goes to the side that conceded the last goal, here or in a match before.
-            for (int i = 0; i < 360 && GlobalGameManager.whosTurn != "player"; i++)
-            {
-                Commands.Frames(1);
-            }
+            Until(() => GlobalGameManager.whosTurn == "player", 12, "the player's turn");
             Run("trigger SurpriseParent Ball", "wait 0.5");
             Assert.Equal(1, Front.Player.addedPlayerHardCoins);
         }
