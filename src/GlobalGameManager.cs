@@ -329,10 +329,10 @@ public class GlobalGameManager : MonoBehaviour
 
         EventManager.OnIntroEnds -= IntroEnds;
         btnChangeFormation.onClick.RemoveListener(ShowFormationPopUp);
-        // These lambdas are new instances, so RemoveListener does not detach the ones added in
-        // OnEnable.
-        btnLeftArrow.onClick.RemoveListener(() => { ShowNextFormation(false); });
-        btnRightArrow.onClick.RemoveListener(() => { ShowNextFormation(true); });
+        // RemoveListener cannot match the arrows' lambdas, and they are the arrows' only
+        // listeners.
+        btnLeftArrow.onClick.RemoveAllListeners();
+        btnRightArrow.onClick.RemoveAllListeners();
         btnApplyFormation.onClick.RemoveListener(ApplyFormation);
         btnCloseFormationGroup.onClick.RemoveListener(CloseFormationGroup);
 
@@ -409,6 +409,8 @@ public class GlobalGameManager : MonoBehaviour
             Slider theSlider = opponentFillBar;
             opponentFillBar = playerFillBar;
             playerFillBar = theSlider;
+            playerFillBar.maxValue = p1ShootTime;
+            opponentFillBar.maxValue = p2ShootTime;
 
             GameObject pTrigger = GameObject.FindGameObjectWithTag("opponentGoalTrigger");
             GameObject oTrigger = GameObject.FindGameObjectWithTag("playerGoalTrigger");
@@ -1763,7 +1765,7 @@ public class GlobalGameManager : MonoBehaviour
         {
             StartCoroutine(playerAIController.GetComponent<PlayerAI>().ChangeFormation(PlayerAI.playerTeam, 4, 0.6f, isHome));
 
-            if (matchData.gameMode == (int)GameTypes.QuickMatch || matchData.gameMode == (int)GameTypes.Tournament || matchData.gameMode == (int)GameTypes.Season)
+            if (matchData.gameMode == (int)GameTypes.QuickMatch || matchData.gameMode == (int)GameTypes.Tournament || matchData.gameMode == (int)GameTypes.Season || matchData.gameMode == (int)GameTypes.WorldCup)
             {
                 StartCoroutine(opponentAIController.GetComponent<OpponentAI>().ChangeFormation(Random.Range(0, FormationsManager.forms.Count - 1), 0.6f));
             }
@@ -1776,7 +1778,7 @@ public class GlobalGameManager : MonoBehaviour
         {
             StartCoroutine(playerAIController.GetComponent<PlayerAI>().ChangeFormation(PlayerAI.playerTeam, p1Formation, 0.6f, isHome));
 
-            if (matchData.gameMode == (int)GameTypes.QuickMatch || matchData.gameMode == (int)GameTypes.Tournament || matchData.gameMode == (int)GameTypes.Season)
+            if (matchData.gameMode == (int)GameTypes.QuickMatch || matchData.gameMode == (int)GameTypes.Tournament || matchData.gameMode == (int)GameTypes.Season || matchData.gameMode == (int)GameTypes.WorldCup)
             {
                 StartCoroutine(opponentAIController.GetComponent<OpponentAI>().ChangeFormation(4, 0.6f));
             }
@@ -1790,8 +1792,7 @@ public class GlobalGameManager : MonoBehaviour
 
         StartCoroutine(referee.LaunchAnimation(false));
 
-        // This only waits while neither side is ready.
-        while (!isPlayerReady && !isOpponentReady)
+        while (!isPlayerReady || !isOpponentReady)
         {
             yield return new WaitForEndOfFrame();
         }
@@ -1835,6 +1836,7 @@ public class GlobalGameManager : MonoBehaviour
     {
         playerGoals = isPlayerOne ? 0 : 3;
         opponentGoals = isPlayerOne ? 3 : 0;
+        gameIsFinished = true;
         StartCoroutine(WaitBeforeFinish());
     }
 

@@ -29,7 +29,9 @@ public class InfoMessages : MonoBehaviour {
         if (nmd.gameMode != (int)GameMode.PENALTIES) {
             // The first hint appears after 10 s, then one every 30 s. Each stays up 15 s, so a
             // hint is visible for half of each cycle. The 10 s delay means SetupList has filled
-            // the list before the first ShowMessage runs.
+            // the list before the first ShowMessage runs. Enabled again, it starts over.
+            CancelInvoke("ShowMessage");
+            lstMessages.Clear();
             InvokeRepeating("ShowMessage", 10.0f, 30.0f);
             SetupList();
         }

@@ -156,9 +156,13 @@ public class Referee : MonoBehaviour
 
     public void FoulOut()
     {
-        // Once the game is over the referee stays where EndOfGame left him.
+        // Once the game is over the referee stays where EndOfGame left him, and the move counts as
+        // done for LaunchAnimation.
         if (GlobalGameManager.gameIsFinished)
+        {
+            animComplete = true;
             return;
+        }
         
         refEnds = false;
         toCenter = false;

@@ -61,9 +61,9 @@ public class SurpriseParent : MonoBehaviour
 
     void OnTriggerEnter(Collider col)
     {
-        // Only a ball hit on the player's turn pays out. The flag is set 0.4 seconds later, so a
-        // second trigger within that time pays again.
-        if (col.tag == "ball" && GlobalGameManager.whosTurn == "player")
+        // Only a ball hit on the shown surprise on the player's turn pays out, once: the flag is
+        // set 0.4 seconds later.
+        if (col.tag == "ball" && GlobalGameManager.whosTurn == "player" && childGo.activeSelf && !IsInvoking("HideSuccesful"))
         {
             spd = FilesOperations.ReadSavedPlayerData();
             spd.addedPlayerHardCoins += GlobalConfiguration.surpriseHardCoinsReward;

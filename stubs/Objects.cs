@@ -297,6 +297,16 @@ namespace UnityEngine
             Engine.timers.Add(new InvokeTimer { owner = this, method = methodName, due = Time.timeD + time, rate = repeatRate, repeat = true });
         }
 
+        public void CancelInvoke(string methodName)
+        {
+            Engine.timers.RemoveAll(t => ReferenceEquals(t.owner, this) && t.method == methodName);
+        }
+
+        public bool IsInvoking(string methodName)
+        {
+            return Engine.timers.Exists(t => ReferenceEquals(t.owner, this) && t.method == methodName);
+        }
+
     }
 
     public class ScriptableObject : Object

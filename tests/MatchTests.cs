@@ -327,6 +327,29 @@ public class MatchTests : MatchTest
         Assert.Equal(1, Player.spDraw);
     }
 
+    [Fact]
+    public void ShotBar_AwayHoldsThePlayersOwnTime()
+    {
+        Menu();
+        NextMatchData nmd = MatchData(GameTypes.WorldCup, GameRules.Normal, isHome: -1);
+        nmd.p2TeamTime = 1;
+        StartMatch(nmd);
+        PlayersTurn();
+        Assert.InRange(Ggm.playerFillBar.value, 9f, 10f);
+    }
+
+    [Fact]
+    public void NoMoreCaps_EndsTheMatchOnce()
+    {
+        NewSeason(0, 0);
+        Menu(10);
+        SeasonMatch(GameRules.Normal);
+        Ggm.NoMoreCapsOnTeam(true);
+        Run("wait 12");
+        Assert.Equal(1, Player.sLose);
+        Assert.Equal(3, Player.ga);
+    }
+
     // ------------------------------------------------------------------ job 8: fouls
 
     [Fact]
@@ -368,6 +391,11 @@ public class MatchTests : MatchTest
         OpponentsTurn();
         Assert.All(Caps("PlayerCap"), x => Assert.True(x > 0));
 
+        // The computer's foul in the world cup puts its caps in formation 4, on its own half.
+        Run("collide OpponentCap5 PlayerCap5");
+        PlayersTurn();
+        Assert.Equal(new float[] { -5.5f, -4.2f, -4.2f, -4.2f, -4.2f }, Caps("OpponentCap").OrderBy(x => x).ToArray());
+
         // Two players: after player two's foul, player two's caps stand on x > 0.
         Menu();
         StartMatch(MatchData(GameTypes.Ranking, GameRules.Normal));
@@ -382,6 +410,17 @@ public class MatchTests : MatchTest
     static float[] Caps(string prefix)
     {
         return Enumerable.Range(1, 5).Select(i => Commands.Find(prefix + i).transform.position.x).ToArray();
+    }
+
+    [Fact]
+    public void Fouls_LeavingDuringAFoulLetsTheRefereeFinish()
+    {
+        NewSeason(0, 0);
+        Menu();
+        SeasonMatch(GameRules.Normal);
+        PlayersTurn();
+        Run("drag PlayerCap5 -3 0.8", "collide PlayerCap5 OpponentCap5", "click btnPause", "click btnMenu", "click btnConfirmMenu");
+        Until(() => Get<Referee>("Referee").refEnds && !Ggm.anyFoul, 10, "the referee after the foul");
     }
 
     [Fact]
