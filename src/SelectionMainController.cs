@@ -259,26 +259,30 @@ public class SelectionMainController : MonoBehaviour
         btnReset.onClick.RemoveListener(Reset);
 
         // league
-        leagueLeftArrowP1.onClick.RemoveListener(() => { NextLeague(true, false); });
-        leagueRightArrowP1.onClick.RemoveListener(() => { NextLeague(true, true); });
-        leagueLeftArrowP2.onClick.RemoveListener(() => { NextLeague(false, false); });
-        leagueRightArrowP2.onClick.RemoveListener(() => { NextLeague(false, true); });
-        leagueBtnSelectP1.onClick.RemoveListener(() => { SelectTG(true); });
-        leagueBtnSelectP2.onClick.RemoveListener(() => { SelectTG(false); });
+        leagueLeftArrowP1.onClick.RemoveAllListeners();
+        leagueRightArrowP1.onClick.RemoveAllListeners();
+        leagueLeftArrowP2.onClick.RemoveAllListeners();
+        leagueRightArrowP2.onClick.RemoveAllListeners();
+        leagueBtnSelectP1.onClick.RemoveAllListeners();
+        leagueBtnSelectP2.onClick.RemoveAllListeners();
 
         // team
-        teamLeftArrowP1.onClick.RemoveListener(() => { NextTeam(true, false); });
-        teamRightArrowP1.onClick.RemoveListener(() => { NextTeam(true, true); });
-        teamLeftArrowP2.onClick.RemoveListener(() => { NextTeam(false, false); });
-        teamRightArrowP2.onClick.RemoveListener(() => { NextTeam(false, true); });
-        teamBtnFormationP1.onClick.RemoveListener(() => { SelectTeam(true); });
-        teamBtnFormationP2.onClick.RemoveListener(() => { SelectTeam(false); });
+        teamLeftArrowP1.onClick.RemoveAllListeners();
+        teamRightArrowP1.onClick.RemoveAllListeners();
+        teamLeftArrowP2.onClick.RemoveAllListeners();
+        teamRightArrowP2.onClick.RemoveAllListeners();
+        teamBtnFormationP1.onClick.RemoveAllListeners();
+        teamBtnFormationP2.onClick.RemoveAllListeners();
 
         // formation 
-        formLeftArrowP1.onClick.RemoveListener(() => { NextFormation(true, false); });
-        formRightArrowP1.onClick.RemoveListener(() => { NextFormation(true, true); });
-        formLeftArrowP2.onClick.RemoveListener(() => { NextFormation(false, false); });
-        formRightArrowP2.onClick.RemoveListener(() => { NextFormation(false, true); });
+        formLeftArrowP1.onClick.RemoveAllListeners();
+        formRightArrowP1.onClick.RemoveAllListeners();
+        formLeftArrowP2.onClick.RemoveAllListeners();
+        formRightArrowP2.onClick.RemoveAllListeners();
+
+        // stadium
+        stadLeftArrow.onClick.RemoveAllListeners();
+        stadRightArrow.onClick.RemoveAllListeners();
 
         btnPlay.onClick.RemoveListener(Play);
     }
@@ -312,7 +316,7 @@ public class SelectionMainController : MonoBehaviour
         // player two
         currentImage = leagueImageP2;
         currentName = leagueNameP2;
-        tgPlayerTwo = TeamsGroupsManager.GetTeamsGroupByIndex(matchData.p1TeamGroup);
+        tgPlayerTwo = TeamsGroupsManager.GetTeamsGroupByIndex(matchData.p2TeamGroup);
         tdPlayerTwo = FilesOperations.ReadTeamData(tgPlayerTwo.teamsGroupIndex, matchData.p2Team);
         currentImage.sprite = tgPlayerTwo.teamsGroupIcon;
         currentName.text = tgPlayerTwo.teamsGroupName;
@@ -440,13 +444,13 @@ public class SelectionMainController : MonoBehaviour
 
         
         // A league whose competitions are not available shows its locker and a grey icon, but it
-        // can still be browsed. Only available leagues are saved as the last one used.
+        // can still be browsed. Only player one's available league is saved as the last one used.
         locker.SetActive(!FilesOperations.IsTGCompetitionsAvailable(currentIndex));
         currentImage.color = FilesOperations.IsTGCompetitionsAvailable(currentIndex) ? Color.white : Color.gray;
         currentImage.sprite = current.teamsGroupIcon;
         currentName.text = current.teamsGroupName;
 
-        if (FilesOperations.IsTGCompetitionsAvailable(currentIndex))
+        if (isPlayerOne && FilesOperations.IsTGCompetitionsAvailable(currentIndex))
         {
             // save last
             FilesOperations.SaveLastTeamsGroupUsed(tgPlayerOne.teamsGroupIndex);
@@ -458,15 +462,16 @@ public class SelectionMainController : MonoBehaviour
         fadeInGroup = isPlayerOne ? teamGroupP1 : teamGroupP2;
         currentIndex = 0;
         lastSelection = -1;
-        // The team cursor starts at the first purchased team in folder 0. Entries with no save
-        // data are skipped. If no team in that folder is purchased, the cursor stays at 0.
-        for (int i = 0; i < TeamsManager.GetTeamsInFolder(0).Count; i++)
+        // The team cursor starts at the first purchased team in this player's league. Entries with
+        // no save data are skipped. If no team in that league is purchased, the cursor stays at 0.
+        int tg = (isPlayerOne ? tgPlayerOne : tgPlayerTwo).teamsGroupIndex;
+        for (int i = 0; i < TeamsManager.GetTeamsInFolder(tg).Count; i++)
         {
-            if (FilesOperations.ReadTeamData(0, i)==null)
+            if (FilesOperations.ReadTeamData(tg, i)==null)
             {
                 continue;
             }
-            if(FilesOperations.ReadTeamData(0,i).isPurchased)
+            if(FilesOperations.ReadTeamData(tg,i).isPurchased)
             {
                 currentIndex = i;
                 break;

@@ -165,6 +165,21 @@ public class MatchTests : MatchTest
         Assert.Equal("2.0_Game-c#", Scene);
     }
 
+    [Fact]
+    public void Selection_SeasonInTheClubLeagueStartsOnItsOwnPurchasedTeam()
+    {
+        FilesOperations.SetTeamPurchased(0, 2);
+        FilesOperations.SetTeamPurchased(1, 5);
+        Menu();
+        Run("click btnSeason", "wait 1.5", "click btnRight", "click btnStartSeason", "wait 1.5");
+
+        // The cursor starts on the club league's own purchased team, not on national team 2's index.
+        Assert.Equal("Stonebridge FC", Get<Text>("teamNameP1").text);
+        Assert.True(Get<Button>("btnPlay").interactable);
+        // Player two's saved team is shown from its own league.
+        Assert.Equal("National Teams", Get<Text>("leagueNameP2").text);
+    }
+
     // ------------------------------------------------------------------ job 6: a match
 
     [Fact]
