@@ -158,6 +158,7 @@ public class RewardsManager : MonoBehaviour
 
             touRewardGroup.gameObject.SetActive(false);
 
+            tmpAudio = victorySound;
             ProcessRecords();
 
             seaRewardGroup.gameObject.SetActive(true);
@@ -223,6 +224,7 @@ public class RewardsManager : MonoBehaviour
             ssd.seasonTeamGroup = nmd.p1TeamGroup;
             FilesOperations.SaveSavedSeasonData(ssd);
             ssd = FilesOperations.ReadSavedSeasonData();
+            sr = FilesOperations.ReadSeasonRecords(ssd.seasonTeamGroup);
         }
 
         sr.seasonTeamsGroup = ssd.seasonTeamGroup == -1 ? nmd.p1TeamGroup : ssd.seasonTeamGroup;
@@ -300,7 +302,7 @@ public class RewardsManager : MonoBehaviour
                     break;
                 }
             }
-            rewardsMessage.text = SentencesReader.instance.Translation(173).Replace("#VAR#", posIndex.ToString());
+            rewardsMessage.text = SentencesReader.instance.Translation(173).Replace("#VAR#", (posIndex + 1).ToString());
         }
 
 

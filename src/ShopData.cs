@@ -43,11 +43,14 @@ public class ShopData : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Unlike UpdateShopData, a missing record is not replaced; saving rewrites the record as read.
+	/// As in UpdateShopData, a missing record is replaced by default data; saving rewrites the record.
 	/// </summary>
 	public static void ModifyShopData (int tgIndex, int tIndex)
 	{
 		td = FilesOperations.ReadTeamData (tgIndex, tIndex);
+		if (td == null) {
+			td = new TeamData ();
+		}
 		upgradeHcPrice = Mathf.FloorToInt (TeamsManager.GetNextStat (td.currentStatsEvoIndex).w);
 
 		baseStats = TeamsGroupsManager.GetTeamsGroupByIndex (tgIndex).teamBasicStats [tIndex];

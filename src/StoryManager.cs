@@ -97,6 +97,7 @@ public class StoryManager: MonoBehaviour {
                 // The flag is cleared after one use, so a chain advances only once per flag.
                 s.advanceToNext = false;
                 goStory = s.panel;
+                s.Hide ();
                 // 0.6 s is slightly longer than the 0.5 s scale-out tween, so the next step starts
                 // after the animation ends.
                 hideTime = 0.6f;
@@ -107,6 +108,7 @@ public class StoryManager: MonoBehaviour {
     }
     IEnumerator WaitForAnimationEnds (bool next) {
         yield return new WaitForSeconds (hideTime);
+        goStory.SetActive (false);
         if (next) {
             ShowNext ();
         } else {

@@ -24,9 +24,8 @@ public class TeamsRoulette : MonoBehaviour {
 
     void OnEnable () {
         locker.SetActive (true);
-        // Seeding with the current second gives only 60 possible seeds, so spins started in the
-        // same second get the same speed.
-        Random.InitState (System.DateTime.Now.Second);
+        // Seeded with the clock's ticks, so spins are not repeatable and other draws stay unpredictable.
+        Random.InitState ((int)System.DateTime.Now.Ticks);
         rndAngle = Random.Range (5f, 15f);
         btnStart.onClick.AddListener (Begin);
     }

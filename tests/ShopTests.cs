@@ -78,4 +78,14 @@ public class FrontShopTests : GameTest
         Assert.Equal(TeamsManager.GetTeamsInFolder(0).Count, lines.Length);
         Assert.StartsWith(TeamsManager.GetTeamByIndex(0, 0).teamName + ": not owned, ", lines[0]);
     }
+
+    [Fact]
+    public void ModifyingTheShopFiguresOfATeamWithoutARecordUsesDefaultData()
+    {
+        // No game path calls ModifyShopData today, so it is called straight.
+        ShopData.ModifyShopData(1, 4);
+        Assert.Equal(2, ShopData.upgradeHcPrice);
+        Assert.Equal(TeamsGroupsManager.GetTeamsGroupByIndex(1).teamBasicStats[4], ShopData.elementStats);
+        Assert.False(FilesOperations.ReadTeamData(1, 4).isPurchased);
+    }
 }
