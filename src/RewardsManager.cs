@@ -284,8 +284,8 @@ public class RewardsManager : MonoBehaviour
 
     void ProcessTrophies()
     {
-        // Records are read back under the match's group, which is the season's group.
-        sr = FilesOperations.ReadSeasonRecords(nmd.p1TeamGroup);
+        // Records are read back under the season's group, where ProcessRecords saved them.
+        sr = FilesOperations.ReadSeasonRecords(ssd.seasonTeamGroup);
         winnerTeamIcon.sprite = TeamsManager.GetTeamIcon(sr.seasonTeamsGroup, sr.seasonTeam);
 
         if (sr.seasonTeam == nmd.p1Team)

@@ -102,4 +102,14 @@ public class FrontRewardsTests : GameTest
         Assert.Equal(prize.ToString("N0"), Get<Text>("priceAmountLabel").text);
         Assert.Equal(place, FilesOperations.ReadSeasonRecords(1).seasonFinalPosition);
     }
+
+    [Fact]
+    public void TheSeasonPrizeComesFromTheSeasonsOwnGroup()
+    {
+        // The next match data is the menu's, of group 0, as the host's start leaves it.
+        EndSeason(3);
+        FilesOperations.SaveNextMatchData(new NextMatchData());
+        Run("load 2.0_Rewards-c#", "wait 0.1");
+        Assert.Equal(0.ToString("N0"), Get<Text>("priceAmountLabel").text);
+    }
 }
