@@ -88,7 +88,8 @@ public class WorldCupManager : MonoBehaviour
         if (wcd.currentRound == -1)
         {
             // Lo primero, rellenar los grupos de alguna manera
-            if (wcd.worldCupTeamPlayer == 12 || wcd.worldCupTeamPlayer == 6 || wcd.worldCupTeamPlayer == 7)
+            // Teams the fixed draw leaves out (12, 6, 7 and those past 34) only get the random one.
+            if (wcd.worldCupTeamPlayer == 12 || wcd.worldCupTeamPlayer == 6 || wcd.worldCupTeamPlayer == 7 || wcd.worldCupTeamPlayer > 34)
             {
                 FillGroupsRandom();
             }
@@ -472,11 +473,14 @@ public class WorldCupManager : MonoBehaviour
             tempGroup.Clear();
         }
         // If the random draw left out the player's team, that team overwrites one random slot in
-        // one random group. This keeps the player in the cup.
+        // one random group and takes over that team's points entry. This keeps the player in the
+        // cup.
         if (!isPlayerIncluded)
         {
             int g = Random.Range(0, 8);
             int t = Random.Range(0, 4);
+            wcd.teamsPoints.Remove(teamsUsed[g * 4 + t].teamIndex);
+            wcd.teamsPoints.Add(wcd.worldCupTeamPlayer, 0);
             if (g == 0) worldCupGroupA[t] = wcd.worldCupTeamPlayer;
             if (g == 1) worldCupGroupB[t] = wcd.worldCupTeamPlayer;
             if (g == 2) worldCupGroupC[t] = wcd.worldCupTeamPlayer;
@@ -727,8 +731,10 @@ public class WorldCupManager : MonoBehaviour
         int count = 0;
         // Extraemos los equipos clasificados a octavos
         wcd = FilesOperations.ReadWorldCupData();
-        // The list is cleared first, because each ExtractTwo call appends to it.
+        // The list is cleared and saved first, because each ExtractTwo call rereads the saved data
+        // and appends to it.
         wcd.worldCupFirstRoundTeams.Clear();
+        FilesOperations.SaveWorldCupData(wcd);
         ExtractTwo(wcd.worldCupGroupA, 2);
         ExtractTwo(wcd.worldCupGroupB, 2);
         ExtractTwo(wcd.worldCupGroupC, 2);
@@ -833,7 +839,7 @@ public class WorldCupManager : MonoBehaviour
     /// </summary>
     private int[,] SetNextRoundFinals(int[,] inputTeams, List<int> wcdList)
     {
-        wcd = FilesOperations.ReadWorldCupData();
+        // wcd is not read again here: wcdList is a list of the caller's wcd, which is saved below.
         int[,] goalsArray = new int[inputTeams.GetLength(0), 2];
         int[,] outputTeams = new int[inputTeams.GetLength(0) / 2, 2];
         bool pp = false;
@@ -944,7 +950,7 @@ public class WorldCupManager : MonoBehaviour
     /// </summary>
     private void SetSemiFinals(int[,] quarterFinals)
     {
-        wcd = FilesOperations.ReadWorldCupData();
+        // wcd is not read again here, so the caller's quarter-final winners are kept for its save.
         int[,] quarterGoals = new int[4, 2];
         int[,] finalists = new int[2, 2];
         bool pp = false;

@@ -7,11 +7,13 @@ public class WorldCupRound: MonoBehaviour {
     public bool isRight;
     Image theFlag;
     Text theName;
+    Color nameColor;
     bool isAndroid;
     void Awake () {
         isAndroid = true;
         theFlag = GetComponentInChildren<Image> ();
         theName = GetComponentInChildren<Text> ();
+        nameColor = theName.color;
     }
     void OnEnable () {
         Init ();
@@ -31,6 +33,7 @@ public class WorldCupRound: MonoBehaviour {
         Team auxTeam = TeamsManager.GetTeamByIndex (0, auxId);
         theFlag.sprite = TeamsManager.GetTeamIcon (0, auxId);
         theName.text = auxTeam.teamName;
+        theName.color = nameColor;
         // Only the team the player entered with is highlighted and gets its flag tween played.
         if (auxId == FilesOperations.ReadWorldCupData ().worldCupTeamPlayer) {
             theName.color = Color.magenta;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine.UI;
 using Xunit;
@@ -16,6 +17,17 @@ public class FrontWorldCupTests : GameTest
         public override int Next(int minValue, int maxValue)
         {
             return minValue;
+        }
+    }
+
+    // Random.Range gives min, min + 1, min + 2 and so on in turn: a draw takes teams 0 to 31.
+    class Counting : System.Random
+    {
+        int n;
+
+        public override int Next(int minValue, int maxValue)
+        {
+            return minValue + n++ % (maxValue - minValue);
         }
     }
 
@@ -50,6 +62,13 @@ public class FrontWorldCupTests : GameTest
         nmd.gr = GameRules.OneGoal;
         FilesOperations.SaveNextMatchData(nmd);
         return wcd;
+    }
+
+    // The teams of the saved groups.
+    static HashSet<int> Teams(WorldCupData wcd)
+    {
+        return new HashSet<int>(wcd.worldCupGroupA.Concat(wcd.worldCupGroupB).Concat(wcd.worldCupGroupC).Concat(wcd.worldCupGroupD)
+            .Concat(wcd.worldCupGroupE).Concat(wcd.worldCupGroupF).Concat(wcd.worldCupGroupG).Concat(wcd.worldCupGroupH));
     }
 
     // From the world cup scene: Play, the surprise hit on the player's turn when asked, one goal
@@ -123,6 +142,39 @@ public class FrontWorldCupTests : GameTest
             row++;
         }
         Assert.Equal(pairings[row, nmd.isHome == 1 ? 1 : 0], nmd.p2Team);
+    }
+
+    [Fact]
+    public void ADrawThatLeavesOutThePlayersTeamGivesItThePointsEntryOfTheTeamItReplaces()
+    {
+        WorldCupData wcd = new WorldCupData();
+        wcd.worldCupTeamPlayer = 34;
+        FilesOperations.SaveWorldCupData(wcd);
+        Run("load 2.0_WorldCup-c#", "wait 1.5");
+        typeof(Random).GetField("rng", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Counting());
+        try
+        {
+            Run("click btnRandom");
+        }
+        finally
+        {
+            Random.InitState(Environment.TickCount);
+        }
+
+        wcd = FilesOperations.ReadWorldCupData();
+        HashSet<int> teams = Teams(wcd);
+        Assert.Contains(34, teams);
+        Assert.Equal(teams, new HashSet<int>(wcd.teamsPoints.Keys));
+    }
+
+    [Fact]
+    public void ATeamTheFixedDrawLeavesOutGetsTheRandomDraw()
+    {
+        WorldCupData wcd = new WorldCupData();
+        wcd.worldCupTeamPlayer = 35;
+        FilesOperations.SaveWorldCupData(wcd);
+        Run("load 2.0_WorldCup-c#", "wait 1.5");
+        Assert.Contains(35, Teams(FilesOperations.ReadWorldCupData()));
     }
 
     [Fact]
