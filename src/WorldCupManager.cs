@@ -939,6 +939,8 @@ public class WorldCupManager : MonoBehaviour
             }
             else l++;
         }
+        // Saved first, because SetSemiFinals reads the data again.
+        FilesOperations.SaveWorldCupData(wcd);
         SetSemiFinals(quarterFinals);
         FilesOperations.SaveWorldCupData(wcd);
         FilesOperations.SaveWorldCupNextRound(quarterFinals);
@@ -950,7 +952,7 @@ public class WorldCupManager : MonoBehaviour
     /// </summary>
     private void SetSemiFinals(int[,] quarterFinals)
     {
-        // wcd is not read again here, so the caller's quarter-final winners are kept for its save.
+        wcd = FilesOperations.ReadWorldCupData();
         int[,] quarterGoals = new int[4, 2];
         int[,] finalists = new int[2, 2];
         bool pp = false;
