@@ -80,7 +80,9 @@ public class FrontWorldCupTests : GameTest
         Assert.Equal("2.0_Game-c#", Front.Scene);
         if (surprise)
         {
-            // The first turn goes to the side that conceded the last goal, here or in a match before.
+            // The surprise pays only while shown. The first turn goes to the side that conceded the
+            // last goal, here or in a match before.
+            Until(() => Commands.Find("SurpriseChild").activeSelf, 11, "the surprise to show");
             Until(() => GlobalGameManager.whosTurn == "player", 12, "the player's turn");
             Run("trigger SurpriseParent Ball", "wait 0.5");
             Assert.Equal(1, Front.Player.addedPlayerHardCoins);
