@@ -64,6 +64,13 @@ public class FrontWorldCupTests : GameTest
         return wcd;
     }
 
+    // A draw retries a team already drawn a frame later, so it takes a varying time; then the
+    // groups fade in and btnGo takes clicks.
+    static void GroupsShown()
+    {
+        Until(() => Get<Button>("btnGo").IsInteractable(), 10, "the groups after the draw");
+    }
+
     // The teams of the saved groups.
     static HashSet<int> Teams(WorldCupData wcd)
     {
@@ -109,7 +116,8 @@ public class FrontWorldCupTests : GameTest
         Front.NotFirstRun();
         FilesOperations.SetTeamPurchased(0, player);
         Run("load 2.0_Menu-c#", "click btnWorldCup", "click leagueBtnSelectP1", "wait 1.5",
-            "click teamBtnFormationP1", "wait 1.5", "click btnPlay", "wait 3.5", "click btnRandom", "wait 3");
+            "click teamBtnFormationP1", "wait 1.5", "click btnPlay", "wait 3.5", "click btnRandom");
+        GroupsShown();
         Assert.Equal("2.0_WorldCup-c#", Front.Scene);
 
         WorldCupData wcd = FilesOperations.ReadWorldCupData();
@@ -292,7 +300,9 @@ public class FrontWorldCupTests : GameTest
         Assert.Equal("2.0_Config-c#", Front.Scene);
 
         Run("click leagueBtnSelectP1", "wait 1.5", "click teamBtnFormationP1", "wait 1.5", "click btnPlay", "wait 3.5",
-            "click btnRandom", "wait 3", "click btnGo", "wait 1.5", "click btnPlay");
+            "click btnRandom");
+        GroupsShown();
+        Run("click btnGo", "wait 1.5", "click btnPlay");
         Assert.Equal("2.0_Game-c#", Front.Scene);
         wcd = FilesOperations.ReadWorldCupData();
         Assert.False(wcd.worldCupEnded);
