@@ -24,7 +24,8 @@ public class TeamsRoulette : MonoBehaviour {
 
     void OnEnable () {
         locker.SetActive (true);
-        // Seeded with the clock's ticks, so spins are not repeatable and other draws stay unpredictable.
+        // Seeded with the clock's ticks, so spins are not repeatable and other draws stay
+        // unpredictable.
         Random.InitState ((int)System.DateTime.Now.Ticks);
         rndAngle = Random.Range (5f, 15f);
         btnStart.onClick.AddListener (Begin);

@@ -64,6 +64,20 @@ public class FrontWorldCupTests : GameTest
         return wcd;
     }
 
+    // Runs the commands with the dice given, then draws fresh dice.
+    static void RunWithDice(System.Random dice, params string[] lines)
+    {
+        typeof(Random).GetField("rng", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, dice);
+        try
+        {
+            Run(lines);
+        }
+        finally
+        {
+            Random.InitState(Environment.TickCount);
+        }
+    }
+
     // A draw retries a team already drawn a frame later, so it takes a varying time; then the
     // groups fade in and btnGo takes clicks.
     static void GroupsShown()
@@ -96,16 +110,7 @@ public class FrontWorldCupTests : GameTest
         }
         // The player shoots at the trigger tagged opponentGoalTrigger: the other one when away.
         bool home = FilesOperations.ReadNextMatchData().isHome == 1;
-        FieldInfo dice = typeof(Random).GetField("rng", BindingFlags.NonPublic | BindingFlags.Static);
-        dice.SetValue(null, new Lowest());
-        try
-        {
-            Run("trigger Ball " + (playerScores == home ? "opponentGoalTrigger" : "playerGoalTrigger"), "wait 5");
-        }
-        finally
-        {
-            Random.InitState(Environment.TickCount);
-        }
+        RunWithDice(new Lowest(), "trigger Ball " + (playerScores == home ? "opponentGoalTrigger" : "playerGoalTrigger"), "wait 5");
         Run("click btnMultiFunction", "wait 1.5");
         Assert.Equal("2.0_WorldCup-c#", Front.Scene);
     }
@@ -161,15 +166,7 @@ public class FrontWorldCupTests : GameTest
         wcd.worldCupTeamPlayer = 34;
         FilesOperations.SaveWorldCupData(wcd);
         Run("load 2.0_WorldCup-c#", "wait 1.5");
-        typeof(Random).GetField("rng", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new Counting());
-        try
-        {
-            Run("click btnRandom");
-        }
-        finally
-        {
-            Random.InitState(Environment.TickCount);
-        }
+        RunWithDice(new Counting(), "click btnRandom");
 
         wcd = FilesOperations.ReadWorldCupData();
         HashSet<int> teams = Teams(wcd);
