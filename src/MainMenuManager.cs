@@ -301,9 +301,7 @@ public class MainMenuManager : MonoBehaviour
 
     void Tournament()
     {
-        // Game mode codes used in this menu: 0 tournament, 1 quick, 2 two players, 4 penalties, 5
-        // world cup.
-        matchData.gameMode = 0;
+        matchData.gameMode = (int)GameTypes.Tournament;
         
         td = FilesOperations.ReadTournamentData();
         
@@ -376,7 +374,7 @@ public class MainMenuManager : MonoBehaviour
             wcd = new WorldCupData();
             FilesOperations.SaveWorldCupData(wcd);
         }
-        matchData.gameMode = 5;
+        matchData.gameMode = (int)GameTypes.WorldCup;
         matchData.p1TeamGroup = 0;
         matchData.p2TeamGroup = 0;
         FilesOperations.SaveNextMatchData(matchData);
@@ -392,7 +390,7 @@ public class MainMenuManager : MonoBehaviour
 
     void QuickGame()
     {
-        matchData.gameMode = 1;
+        matchData.gameMode = (int)GameTypes.QuickMatch;
         matchData.gr = GameRules.Normal;
         FilesOperations.SaveNextMatchData(matchData);
 
@@ -402,7 +400,7 @@ public class MainMenuManager : MonoBehaviour
 
     void TwoPlayersGame()
     {
-        matchData.gameMode = 2;
+        matchData.gameMode = (int)GameTypes.Ranking;
         FilesOperations.SaveNextMatchData(matchData);
 
         loadingPanel.SetActive(true);
@@ -454,7 +452,7 @@ public class MainMenuManager : MonoBehaviour
 
     void PenaltyKickGame()
     {
-        matchData.gameMode = 4;
+        matchData.gameMode = (int)GameTypes.Penalties;
         FilesOperations.SaveNextMatchData(matchData);
 
         loadingPanel.SetActive(true);

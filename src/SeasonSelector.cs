@@ -73,7 +73,7 @@ public class SeasonSelector : MonoBehaviour
         FilesOperations.SaveTeamTableData(table);
 
         NextMatchData matchData = FilesOperations.ReadNextMatchData();
-        matchData.gameMode = 3;
+        matchData.gameMode = (int)GameTypes.Season;
         matchData.p1TeamGroup = currentIndex;
         FilesOperations.SaveNextMatchData(matchData);
 

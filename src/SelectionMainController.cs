@@ -7,8 +7,8 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Drives the pre-match flow of league, team and formation for each player, plus the shared
-/// stadium, on one screen. Game modes 0, 3 and 5 only let player one choose, while modes 1, 2 and 4
-/// show both sides. Play writes the choices into NextMatchData and loads the scene for the mode.
+/// stadium, on one screen. Tournament, season and world cup only let player one choose, while quick
+/// match, two players and penalties show both sides. Play writes the choices into NextMatchData and loads the scene for the mode.
 /// </summary>
 public class SelectionMainController : MonoBehaviour
 {
@@ -203,16 +203,16 @@ public class SelectionMainController : MonoBehaviour
     }
     private void OnEnable()
     {
-        // Penalties (mode 4) has no formation step, so the team panels lose their next and back
-        // buttons. The single-player modes 0, 3 and 5 also hide the menu button.
-        if (matchData.gameMode == 4)
+        // Penalties has no formation step, so the team panels lose their next and back buttons.
+        // The single-player modes season, tournament and world cup also hide the menu button.
+        if (matchData.gameMode == (int)GameTypes.Penalties)
         {
             teamBtnBackP1.gameObject.SetActive(false);
             teamBtnFormationP1.gameObject.SetActive(false);
             teamBtnBackP2.gameObject.SetActive(false);
             teamBtnFormationP2.gameObject.SetActive(false);
         }
-        else if (matchData.gameMode == 3 || matchData.gameMode == 0 || matchData.gameMode == 5)
+        else if (matchData.gameMode == (int)GameTypes.Season || matchData.gameMode == (int)GameTypes.Tournament || matchData.gameMode == (int)GameTypes.WorldCup)
         {
             teamBtnBackP1.gameObject.SetActive(false);
             btnMenu.gameObject.SetActive(false);
@@ -295,7 +295,7 @@ public class SelectionMainController : MonoBehaviour
     public void Preselect()
     {
         // player one 
-        currentIndex = matchData.gameMode == 3 || matchData.gameMode == 0 ? matchData.p1TeamGroup : 0;
+        currentIndex = matchData.gameMode == (int)GameTypes.Season || matchData.gameMode == (int)GameTypes.Tournament ? matchData.p1TeamGroup : 0;
         currentImage = leagueImageP1;
         currentName = leagueNameP1;
         tgPlayerOne = TeamsGroupsManager.GetTeamsGroupByIndex(matchData.p1TeamGroup);
@@ -343,30 +343,30 @@ public class SelectionMainController : MonoBehaviour
     }
     private void Selectable()
     {
-        // Modes 5, 0 and 3 hide player two and the stadium and go straight to player one's team
-        // list. The reset button is removed in these modes.
-        if (matchData.gameMode == 5)
+        // World cup, tournament and season hide player two and the stadium and go straight to
+        // player one's team list. The reset button is removed in these modes.
+        if (matchData.gameMode == (int)GameTypes.WorldCup)
         {
             StartCoroutine(FadeOut(player2Group));
             StartCoroutine(FadeOut(stadiumGroup));
             btnReset.gameObject.SetActive(false);
             SelectTG(true);
         }
-        else if (matchData.gameMode == 0)
+        else if (matchData.gameMode == (int)GameTypes.Tournament)
         {
             StartCoroutine(FadeOut(player2Group));
             StartCoroutine(FadeOut(stadiumGroup));
             btnReset.gameObject.SetActive(false);
             SelectTG(true);
         }
-        else if (matchData.gameMode ==3)
+        else if (matchData.gameMode == (int)GameTypes.Season)
         {
             StartCoroutine(FadeOut(player2Group));
             StartCoroutine(FadeOut(stadiumGroup));
             btnReset.gameObject.SetActive(false);
             SelectTG(true);
         }
-        else if (matchData.gameMode == 4)
+        else if (matchData.gameMode == (int)GameTypes.Penalties)
         {
             
 
@@ -379,14 +379,14 @@ public class SelectionMainController : MonoBehaviour
             currentIndex = 0;
             SetTGDisplay(false);
         }
-        else if (matchData.gameMode == 1)
+        else if (matchData.gameMode == (int)GameTypes.QuickMatch)
         {
             SetTGDisplay(true);
             lastSelection = -1;
             currentIndex = 0;
             SetTGDisplay(false);
         }
-        else if (matchData.gameMode == 2)
+        else if (matchData.gameMode == (int)GameTypes.Ranking)
         {
             SetTGDisplay(true);
             lastSelection = -1;
@@ -569,7 +569,7 @@ public class SelectionMainController : MonoBehaviour
     private void SelectTeam(bool isPlayerOne)
     {
         // Penalties ends at team choice: Play is enabled and no formation panel is opened.
-        if (matchData.gameMode == 4)
+        if (matchData.gameMode == (int)GameTypes.Penalties)
         {
             btnPlay.interactable = true;
             return;
@@ -718,21 +718,21 @@ public class SelectionMainController : MonoBehaviour
 
         // The chosen team is also written into the save file for the tournament, season or world
         // cup, so that mode continues with this team.
-        if (matchData.gameMode == 0)
+        if (matchData.gameMode == (int)GameTypes.Tournament)
         {
             touDat = FilesOperations.ReadTournamentData();
             touDat.touPlayerTg = matchData.p1TeamGroup;
             touDat.touPlayerTeam = matchData.p1Team;
             FilesOperations.SaveTournamentData(touDat);
         }
-        else if(matchData.gameMode ==3)
+        else if(matchData.gameMode == (int)GameTypes.Season)
         {
             ssd = FilesOperations.ReadSavedSeasonData();
             ssd.seasonTeamGroup = matchData.p1TeamGroup;
             ssd.seasonTeamPlayer = matchData.p1Team;
             FilesOperations.SaveSavedSeasonData(ssd);
         }
-        else if(matchData.gameMode == 5)
+        else if(matchData.gameMode == (int)GameTypes.WorldCup)
         {
             wcd = FilesOperations.ReadWorldCupData();
             wcd.worldCupTeamPlayer = matchData.p1Team;
@@ -746,35 +746,35 @@ public class SelectionMainController : MonoBehaviour
         EventManager.CallShowLoading();
         // The 2 second wait gives the loading overlay time to appear before the scene change.
         yield return new WaitForSeconds(2f);
-        if (matchData.gameMode == 5)
+        if (matchData.gameMode == (int)GameTypes.WorldCup)
         {
             AnalyticsManager.instance.SendEvent("GameMode", "Selected", "WorldCup", -1);
             SceneManager.LoadScene("2.0_WorldCup-c#");
         }           
-        else if (matchData.gameMode == 0)
+        else if (matchData.gameMode == (int)GameTypes.Tournament)
         {
-            // touDat is read only in mode 0, which is the only mode where Play filled it.
+            // touDat is read only in the tournament, the only mode where Play filled it.
             AnalyticsManager.instance.SendEvent("GameMode", "Selected", "Tournament_" + touDat.touGameRules, -1);
             SceneManager.LoadScene("2.0_Tournament-c#");
         } 
-        else if (matchData.gameMode == 1)
+        else if (matchData.gameMode == (int)GameTypes.QuickMatch)
         {
             AnalyticsManager.instance.SendEvent("GameMode", "Selected", "QuickMatch", -1);
             SceneManager.LoadScene("2.0_Game-c#");
         }            
-        else if (matchData.gameMode == 2)
+        else if (matchData.gameMode == (int)GameTypes.Ranking)
         {
             AnalyticsManager.instance.SendEvent("GameMode", "Selected", "TwoPlayers", -1);
             SceneManager.LoadScene("2.0_Game-c#");
         }           
-        else if(matchData.gameMode ==3)
+        else if(matchData.gameMode == (int)GameTypes.Season)
         {
             // Flag set before the season scene loads, telling that scene a team has been chosen.
             GlobalGameManager.seasonPlayerTeamSelected = true;
             AnalyticsManager.instance.SendEvent("GameMode", "Selected", "Season", -1);
             SceneManager.LoadScene("2.0_Season-c#");
         }        
-        else if (matchData.gameMode == 4)
+        else if (matchData.gameMode == (int)GameTypes.Penalties)
         {
             AnalyticsManager.instance.SendEvent("GameMode", "Selected", "Penalties", -1);
             SceneManager.LoadScene("2.0_Penalty-c#");

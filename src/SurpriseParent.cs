@@ -12,13 +12,13 @@ public class SurpriseParent : MonoBehaviour
     float newPosHor;
 
     /// <summary>
-    /// Only used in game mode 5; in any other mode the object turns itself off before anything else
-    /// is set up.
+    /// Only used in the world cup; in any other mode the object turns itself off before anything
+    /// else is set up.
     /// </summary>
     void Awake()
     {
         nmd = FilesOperations.ReadNextMatchData();
-        if (nmd.gameMode != 5)
+        if (nmd.gameMode != (int)GameTypes.WorldCup)
         {
             gameObject.SetActive(false);
             enabled = false;

@@ -59,7 +59,7 @@ public class TournamentSelector : MonoBehaviour
         FilesOperations.SaveTournamentData(td);
 
         NextMatchData matchData = FilesOperations.ReadNextMatchData();
-        matchData.gameMode = 0;
+        matchData.gameMode = (int)GameTypes.Tournament;
         matchData.gr = rules;
         FilesOperations.SaveNextMatchData(matchData);
 
