@@ -218,7 +218,7 @@ public class GlobalGameManager : MonoBehaviour
         p2TeamPower = matchData.p2TeamPower;
 
         // Accuracy on a 0-10 scale becomes the largest fill amount of the aim indicator, 0 to 1.
-        maxFillAmount = (float)matchData.p1TeamAccuracy / 10;
+        maxFillAmount = matchData.p1TeamAccuracy / 10;
 
         p1ShootTime = GlobalConfiguration.baseShootTime + matchData.p1TeamTime;
         p2ShootTime = GlobalConfiguration.baseShootTime + matchData.p2TeamTime;
@@ -402,9 +402,7 @@ public class GlobalGameManager : MonoBehaviour
             opponentNameLabel = playerNameLabel;
             playerNameLabel = theLabel;
 
-            GameObject auxVectorA = playerBasket;
-            Vector3 auxVectorB = new Vector3(auxVectorA.transform.position.x * -1, auxVectorA.transform.position.y, auxVectorA.transform.position.z);
-            playerBasket.transform.position = auxVectorB;
+            playerBasket.transform.position = new Vector3(playerBasket.transform.position.x * -1, playerBasket.transform.position.y, playerBasket.transform.position.z);
 
             Slider theSlider = opponentFillBar;
             opponentFillBar = playerFillBar;
@@ -422,9 +420,7 @@ public class GlobalGameManager : MonoBehaviour
             opponentGoalsLabel = playerGoalsLabel;
             playerGoalsLabel = oLabel;
 
-            float tempVar = 0;
-
-            tempVar = matchData.p1TeamPower;
+            float tempVar = matchData.p1TeamPower;
             matchData.p1TeamPower = matchData.p2TeamPower;
             matchData.p2TeamPower = tempVar;
 
@@ -626,7 +622,7 @@ public class GlobalGameManager : MonoBehaviour
             seconds = Mathf.CeilToInt(timerLimit - currentTime) % 60;
             minutes = Mathf.CeilToInt(timerLimit - currentTime) / 60;
             remainingTime = string.Format("{0:00} : {1:00}", minutes, seconds);
-            timeLabel.text = remainingTime.ToString();
+            timeLabel.text = remainingTime;
 
             // In the last 30% of the match time the label fades from white to red. With timerLimit
             // 180, fading starts at 54 s left and is fully red at 0.
@@ -671,11 +667,9 @@ public class GlobalGameManager : MonoBehaviour
 
         if (isChangingTurn) return;
 
-        int nextRound = 0;
-
         isChangingTurn = true;
 
-        nextRound = round == 1 ? 2 : 1;
+        int nextRound = round == 1 ? 2 : 1;
 
         FillTimeBar(1);
         FillTimeBar(2);
@@ -1029,11 +1023,10 @@ public class GlobalGameManager : MonoBehaviour
     {
 
         accuRectTransform.position = Camera.main.WorldToScreenPoint(accPosition);
-        accuRectTransform.GetComponent<RectTransform>().eulerAngles = accAngles;
-        // shootPower is divided by 3, and maxDistance is also 3, so full power fills the indicator
-        // up to maxFillAmount. For example, accuracy 8 gives maxFillAmount 0.8, and power 1.5
-        // gives a fill of 0.4.
-        accuIndicator.fillAmount = shootPower * maxFillAmount / 3;
+        accuRectTransform.eulerAngles = accAngles;
+        // shootPower runs up to maxDistance, so full power fills the indicator up to maxFillAmount.
+        // For example, accuracy 8 gives maxFillAmount 0.8, and power 1.5 of 3 gives a fill of 0.4.
+        accuIndicator.fillAmount = shootPower * maxFillAmount / maxDistance;
         accuIndicator.color = Color.Lerp(Color.yellow, Color.red, (accuIndicator.fillAmount / maxFillAmount));
     }
 
@@ -1054,9 +1047,9 @@ public class GlobalGameManager : MonoBehaviour
             referee.FoulIn();
         }
 
-        p1Wins = playerGoals > opponentGoals ? true : false;
-        p2Wins = playerGoals < opponentGoals ? true : false;
-        draw = !p1Wins && !p2Wins ? true : false;
+        p1Wins = playerGoals > opponentGoals;
+        p2Wins = playerGoals < opponentGoals;
+        draw = !p1Wins && !p2Wins;
 
         if (p1Wins)
         {
@@ -1485,7 +1478,7 @@ public class GlobalGameManager : MonoBehaviour
                 // teamOrder picks.
                 if (tempMatches[i, 0] == tempMatches[i, 1])
                 {
-                    teamOrder = Random.Range(0, 100) > 49 ? true : false;
+                    teamOrder = Random.Range(0, 100) > 49;
                     if (teamOrder) tempMatches[i, 0]++;
                     else tempMatches[i, 1]++;
                 }

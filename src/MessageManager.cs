@@ -91,9 +91,7 @@ public class MessageManager : MonoBehaviour
 
     void ShowPrize(int tryIndex, int rewardIndex)
     {
-        int value = 0;
-
-        value = RouletteTriesManager.GetRewardByIndexes(tryIndex, rewardIndex);
+        int value = RouletteTriesManager.GetRewardByIndexes(tryIndex, rewardIndex);
 
         rouletteTitle.text = SentencesReader.instance.Translation(99, -1);
         rouletteMessage.text = SentencesReader.instance.Translation(100, -1);

@@ -228,15 +228,15 @@ public class RewardsManager : MonoBehaviour
         }
 
         sr.seasonTeamsGroup = ssd.seasonTeamGroup == -1 ? nmd.p1TeamGroup : ssd.seasonTeamGroup;
-        sr.seasonTeam = ssd.seasonTeamPlayer == -1 ? nmd.p1Team : ssd.seasonTeamPlayer; ;
+        sr.seasonTeam = ssd.seasonTeamPlayer == -1 ? nmd.p1Team : ssd.seasonTeamPlayer;
         // The season count and wins go up each time this runs, so showing the screen twice counts
         // the season twice.
         sr.seasonTimes++;
         sr.seasonTimesWon = ssd.seasonTeamWinner == ssd.seasonTeamPlayer ? sr.seasonTimesWon + 1 : sr.seasonTimesWon;
-        sr.seasonWinnerBall = ssd.seasonTeamPlayer == ssd.seasonTeamWinner ? true : false;
-        sr.seasonAllMatchBall = ssd.seasonTeamPlayer == ssd.seasonTeamWinAllMatches ? true : false;
-        sr.seasonGoalerBall = ssd.seasonTeamPlayer == ssd.seasonTeamGoaler ? true : false;
-        sr.seasonDefenderBall = ssd.seasonTeamPlayer == ssd.seasonTeamDefender ? true : false;
+        sr.seasonWinnerBall = ssd.seasonTeamPlayer == ssd.seasonTeamWinner;
+        sr.seasonAllMatchBall = ssd.seasonTeamPlayer == ssd.seasonTeamWinAllMatches;
+        sr.seasonGoalerBall = ssd.seasonTeamPlayer == ssd.seasonTeamGoaler;
+        sr.seasonDefenderBall = ssd.seasonTeamPlayer == ssd.seasonTeamDefender;
 
 
         ltd = FilesOperations.ReadTeamTableData();

@@ -484,7 +484,7 @@ public class SelectionMainController : MonoBehaviour
         StartCoroutine(FadeIn(fadeInGroup));
 
         // randomize oponent, reason: always is the same player in season/tournament on first use
-        randomizeOpponent = isPlayerOne ? true : false;
+        randomizeOpponent = isPlayerOne;
     }
 
     /* *************************************
@@ -495,10 +495,9 @@ public class SelectionMainController : MonoBehaviour
     private void NextTeam(bool isPlayerOne, bool isRight)
     {
         // check against currently loaded
-        TeamsGroup curTg;
         curSelection = isPlayerOne ? 0 : 1;
         
-        curTg = isPlayerOne ? tgPlayerOne : tgPlayerTwo;
+        TeamsGroup curTg = isPlayerOne ? tgPlayerOne : tgPlayerTwo;
         currentIndex = isRight ? currentIndex + 1 : currentIndex - 1;
         // Wraps within the current league's team list, the same way as for leagues.
         currentIndex = (currentIndex >= curTg.teams.Count) ? 0 : currentIndex;
@@ -525,11 +524,9 @@ public class SelectionMainController : MonoBehaviour
             curNextButton = isPlayerOne ? teamBtnFormationP1 : teamBtnFormationP2;
         }
 
-        Team targetTe;
-        TeamData tgTeDat;
         TeamsGroup curTg = isPlayerOne ? tgPlayerOne : tgPlayerTwo;
-        targetTe = TeamsManager.GetTeamByIndex(curTg.teamsGroupIndex, tIndex);
-        tgTeDat = FilesOperations.ReadTeamData(curTg.teamsGroupIndex, tIndex);
+        Team targetTe = TeamsManager.GetTeamByIndex(curTg.teamsGroupIndex, tIndex);
+        TeamData tgTeDat = FilesOperations.ReadTeamData(curTg.teamsGroupIndex, tIndex);
         currentName.text = targetTe.teamName;
         currentImage.sprite = TeamsManager.GetTeamIcon(curTg.teamsGroupIndex, tIndex);
 
@@ -563,7 +560,7 @@ public class SelectionMainController : MonoBehaviour
         UpdateBars(isPlayerOne);
 
         // save temporally for default load
-        if (btnPlay.interactable == true)
+        if (btnPlay.interactable)
             PlayerPrefs.SetInt(isPlayerOne ? "PlayerFlag" : "Player2Flag", currentIndex);
     }
     private void SelectTeam(bool isPlayerOne)

@@ -166,27 +166,22 @@ public class WorldCupManager : MonoBehaviour
         // 3 selects which list of surviving teams to check for the player.
         if (wcd.currentRound < 3)
         {
-            int[,] matches = new int[16, 2];
             isPlayerIn = true;
         }
         else if (wcd.worldCupLevel == 0)
         {
-            int[,] matches = new int[8, 2];
             currentTeams = new List<int>(wcd.worldCupFirstRoundTeams);
         }
         else if (wcd.worldCupLevel == 1)
         {
-            int[,] matches = new int[4, 2];
             currentTeams = new List<int>(wcd.worldCupSecondRoundTeams);
         }
         else if (wcd.worldCupLevel == 2)
         {
-            int[,] matches = new int[2, 2];
             currentTeams = new List<int>(wcd.worldCupThirdRountTeams);
         }
         else if (wcd.worldCupLevel == 3)
         {
-            int[,] matches = new int[1, 2];
             currentTeams = new List<int>(wcd.worldCupFinalRoundTeams);
         }
         else
@@ -727,8 +722,6 @@ public class WorldCupManager : MonoBehaviour
     private void SetSixteenRoundFinals()
     {
         var tempOctavesTeams = new int[8, 2];
-        var teamOctavesPoints = new Dictionary<int, int>();
-        int count = 0;
         // Extraemos los equipos clasificados a octavos
         wcd = FilesOperations.ReadWorldCupData();
         // The list is cleared and saved first, because each ExtractTwo call rereads the saved data
@@ -993,14 +986,7 @@ public class WorldCupManager : MonoBehaviour
 
     bool CheckForPlayer(List<int> teams)
     {
-        if (teams.IndexOf(wcd.worldCupTeamPlayer) != -1)
-        {
-            return true;
-        }
-        else
-        {
-            return false;
-        }
+        return teams.IndexOf(wcd.worldCupTeamPlayer) != -1;
     }
 
     /// <summary>
@@ -1019,8 +1005,7 @@ public class WorldCupManager : MonoBehaviour
         {
             if (wcd.teamsPoints.ContainsKey(item))
             {
-                int value = wcd.teamsPoints[item];
-                teamsPoints.Add(item, value);
+                teamsPoints.Add(item, wcd.teamsPoints[item]);
             }
         }
         foreach (var item in teamsPoints.OrderByDescending(item => item.Value))

@@ -20,16 +20,15 @@ public class WorldCupRound: MonoBehaviour {
     }
     void OnDisable () {}
     void Init () {
-        int auxId = 0;
         // A match index past the last pairing row hides the whole card pair (the parent), not just
         // this side, so shorter rounds show fewer cards.
-        if ((matchIndex >= (FilesOperations.ReadWorldCupNextRound ().GetLength (0)))) {
+        if (matchIndex >= FilesOperations.ReadWorldCupNextRound ().GetLength (0)) {
             transform.parent.gameObject.SetActive (false);
             return;
         }
         // Column 0 of the pairing row is the left-hand team and column 1 the right-hand one,
         // picked by isRight.
-        auxId = !isRight ? FilesOperations.ReadWorldCupNextRound () [matchIndex, 0] : FilesOperations.ReadWorldCupNextRound () [matchIndex, 1];
+        int auxId = !isRight ? FilesOperations.ReadWorldCupNextRound () [matchIndex, 0] : FilesOperations.ReadWorldCupNextRound () [matchIndex, 1];
         Team auxTeam = TeamsManager.GetTeamByIndex (0, auxId);
         theFlag.sprite = TeamsManager.GetTeamIcon (0, auxId);
         theName.text = auxTeam.teamName;
