@@ -18,7 +18,7 @@ public class EventManager {
 
     public delegate void ShopPanelsDelegate(ShopMenuPanels smp);
 
-    public delegate void TwoBoolParamsDelegate(bool fp, bool sp);
+    public delegate void TwoBoolParamsDelegate(bool isPlayerOne, bool isRight);
 
     public delegate void TwoIntsParamsDelegate(int paramOne, int paramTwo);
 

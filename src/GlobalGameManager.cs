@@ -1318,10 +1318,10 @@ public class GlobalGameManager : MonoBehaviour
 
         wcd = FilesOperations.ReadWorldCupData();
         int[,] matchesList = FilesOperations.ReadWorldCupNextRound();
-        int goalsAux1 = 0;
-        int goalsAux2 = 0;
-        int teamPoints = 0;
-        int teamPointsAux = 0;
+        int homeGoals = 0;
+        int awayGoals = 0;
+        int homePoints = 0;
+        int awayPoints = 0;
         int teamCheck = 0;
 
         // Check if current round is Group Stage phase
@@ -1334,51 +1334,51 @@ public class GlobalGameManager : MonoBehaviour
             {
                 if (matchesList[i, 0] != matchData.p1Team && matchesList[i, 1] != matchData.p1Team)
                 {
-                    goalsAux1 = Random.Range(0, 4);
-                    goalsAux2 = Random.Range(0, 4);
+                    homeGoals = Random.Range(0, 4);
+                    awayGoals = Random.Range(0, 4);
                 }
                 else
                 {
                     // Pairings store the home side in column 0, so the player's goals go to column
                     // 0 only when playing at home.
-                    goalsAux1 = matchData.isHome == 1 ? playerGoals : opponentGoals;
-                    goalsAux2 = matchData.isHome == 1 ? opponentGoals : playerGoals;
+                    homeGoals = matchData.isHome == 1 ? playerGoals : opponentGoals;
+                    awayGoals = matchData.isHome == 1 ? opponentGoals : playerGoals;
                 }
 
                 // Points are 3 for a win, 1 each for a draw and 0 for a loss, added to the running
                 // total or starting it at that value when the team has no entry yet.
-                if (goalsAux1 > goalsAux2)
+                if (homeGoals > awayGoals)
                 {
-                    teamPoints = 3;
-                    teamPointsAux = 0;
+                    homePoints = 3;
+                    awayPoints = 0;
                 }
-                else if (goalsAux1 < goalsAux2)
+                else if (homeGoals < awayGoals)
                 {
-                    teamPoints = 0;
-                    teamPointsAux = 3;
+                    homePoints = 0;
+                    awayPoints = 3;
                 }
                 else
                 {
-                    teamPoints = 1;
-                    teamPointsAux = 1;
+                    homePoints = 1;
+                    awayPoints = 1;
                 }
 
                 if (wcd.teamsPoints.TryGetValue(matchesList[i, 0], out teamCheck))
                 {
-                    wcd.teamsPoints[matchesList[i, 0]] += teamPoints;
+                    wcd.teamsPoints[matchesList[i, 0]] += homePoints;
                 }
                 else
                 {
-                    wcd.teamsPoints.Add(matchesList[i, 0], teamPoints);
+                    wcd.teamsPoints.Add(matchesList[i, 0], homePoints);
                 }
 
                 if (wcd.teamsPoints.TryGetValue(matchesList[i, 1], out teamCheck))
                 {
-                    wcd.teamsPoints[matchesList[i, 1]] += teamPointsAux;
+                    wcd.teamsPoints[matchesList[i, 1]] += awayPoints;
                 }
                 else
                 {
-                    wcd.teamsPoints.Add(matchesList[i, 1], teamPointsAux);
+                    wcd.teamsPoints.Add(matchesList[i, 1], awayPoints);
                 }
             }
 
@@ -1447,10 +1447,10 @@ public class GlobalGameManager : MonoBehaviour
         wcd = FilesOperations.ReadWorldCupData();
         int[,] matchesList = FilesOperations.ReadWorldCupNextRound();
         int[,] tempMatches = new int[matchesList.GetLength(0), 2];
-        int[,] nextWCD = new int[matchesList.GetLength(0) / 2, 2];
+        int[,] nextRoundPairings = new int[matchesList.GetLength(0) / 2, 2];
         bool teamOrder = false;
-        int currentNextRound = 0;
-        int index = 0;
+        int slot = 0;
+        int row = 0;
         int innerCounter = 0;
 
         wcdList.Clear();
@@ -1460,14 +1460,14 @@ public class GlobalGameManager : MonoBehaviour
 
             // Even entries fill the left slot of a next-round pairing and odd entries the right
             // slot; innerCounter moves to the next row after every second entry.
-            currentNextRound = i % 2 == 0 ? 0 : 1;
+            slot = i % 2 == 0 ? 0 : 1;
 
             // The player's pairing takes the real result: the player's team when p1Wins, otherwise
             // the opponent.
             if (matchesList[i, 0] == matchData.p1Team || matchesList[i, 1] == matchData.p1Team)
             {
-                nextWCD[index, currentNextRound] = p1Wins ? matchData.p1Team : matchData.p2Team;
-                wcdList.Add(nextWCD[index, currentNextRound]);
+                nextRoundPairings[row, slot] = p1Wins ? matchData.p1Team : matchData.p2Team;
+                wcdList.Add(nextRoundPairings[row, slot]);
             }
             else
             {
@@ -1483,14 +1483,14 @@ public class GlobalGameManager : MonoBehaviour
                     else tempMatches[i, 1]++;
                 }
 
-                nextWCD[index, currentNextRound] = tempMatches[i, 0] > tempMatches[i, 1] ? matchesList[i, 0] : matchesList[i, 1];
-                wcdList.Add(nextWCD[index, currentNextRound]);
+                nextRoundPairings[row, slot] = tempMatches[i, 0] > tempMatches[i, 1] ? matchesList[i, 0] : matchesList[i, 1];
+                wcdList.Add(nextRoundPairings[row, slot]);
             }
 
             if (innerCounter == 1)
             {
                 innerCounter = 0;
-                index++;
+                row++;
             }
             else
             {
@@ -1520,7 +1520,7 @@ public class GlobalGameManager : MonoBehaviour
         }
 
         FilesOperations.SaveWorldCupData(wcd);
-        FilesOperations.SaveWorldCupNextRound(nextWCD);
+        FilesOperations.SaveWorldCupNextRound(nextRoundPairings);
     }
 
     /// <summary>
@@ -1533,10 +1533,10 @@ public class GlobalGameManager : MonoBehaviour
 
         SavedSeasonData ssd = FilesOperations.ReadSavedSeasonData();
         int seasonRound = ssd.seasonRound;
-        int team1Check = 0;
-        int team2Check = 0;
-        int goalsAux1 = 0;
-        int goalsAux2 = 0;
+        int homePosition = 0;
+        int awayPosition = 0;
+        int homeGoals = 0;
+        int awayGoals = 0;
 
         List<TeamTableData> teamList = FilesOperations.ReadTeamTableData();
         List<Vector2> matchesList = FilesOperations.ReadListMatches(seasonRound);
@@ -1544,38 +1544,38 @@ public class GlobalGameManager : MonoBehaviour
         for (int i = 0; i < matchesList.Count; i++)
         {
 
-            team1Check = Mathf.FloorToInt(matchesList[i].x);
-            team2Check = Mathf.FloorToInt(matchesList[i].y);
-            goalsAux1 = Random.Range(0, 4);
-            goalsAux2 = Random.Range(0, 4);
+            homePosition = Mathf.FloorToInt(matchesList[i].x);
+            awayPosition = Mathf.FloorToInt(matchesList[i].y);
+            homeGoals = Random.Range(0, 4);
+            awayGoals = Random.Range(0, 4);
 
             // The pairing values are positions in teamList, not team indices, so the player's
             // pairing is found by comparing teamIndex.
-            if (teamList[team1Check].teamIndex == matchData.p1Team || teamList[team2Check].teamIndex == matchData.p1Team)
+            if (teamList[homePosition].teamIndex == matchData.p1Team || teamList[awayPosition].teamIndex == matchData.p1Team)
             {
-                goalsAux1 = isHome == 1 ? playerGoals : opponentGoals;
-                goalsAux2 = isHome == 1 ? opponentGoals : playerGoals;
+                homeGoals = isHome == 1 ? playerGoals : opponentGoals;
+                awayGoals = isHome == 1 ? opponentGoals : playerGoals;
             }
 
             // Save team_1 data
-            teamList[team1Check].win = goalsAux1 > goalsAux2 ? teamList[team1Check].win + 1 : teamList[team1Check].win;
-            teamList[team1Check].draw = goalsAux1 == goalsAux2 ? teamList[team1Check].draw + 1 : teamList[team1Check].draw;
-            teamList[team1Check].lose = goalsAux1 < goalsAux2 ? teamList[team1Check].lose + 1 : teamList[team1Check].lose;
-            teamList[team1Check].points = 3 * teamList[team1Check].win + teamList[team1Check].draw;
-            teamList[team1Check].goalsFor += goalsAux1;
-            teamList[team1Check].goalsAg += goalsAux2;
-            teamList[team1Check].goalsDif = teamList[team1Check].goalsFor - teamList[team1Check].goalsAg;
-            teamList[team1Check].lastScore = goalsAux1;
+            teamList[homePosition].win = homeGoals > awayGoals ? teamList[homePosition].win + 1 : teamList[homePosition].win;
+            teamList[homePosition].draw = homeGoals == awayGoals ? teamList[homePosition].draw + 1 : teamList[homePosition].draw;
+            teamList[homePosition].lose = homeGoals < awayGoals ? teamList[homePosition].lose + 1 : teamList[homePosition].lose;
+            teamList[homePosition].points = 3 * teamList[homePosition].win + teamList[homePosition].draw;
+            teamList[homePosition].goalsFor += homeGoals;
+            teamList[homePosition].goalsAg += awayGoals;
+            teamList[homePosition].goalsDif = teamList[homePosition].goalsFor - teamList[homePosition].goalsAg;
+            teamList[homePosition].lastScore = homeGoals;
 
             // Save team_2 data
-            teamList[team2Check].win = goalsAux2 > goalsAux1 ? teamList[team2Check].win + 1 : teamList[team2Check].win;
-            teamList[team2Check].draw = goalsAux1 == goalsAux2 ? teamList[team2Check].draw + 1 : teamList[team2Check].draw;
-            teamList[team2Check].lose = goalsAux2 < goalsAux1 ? teamList[team2Check].lose + 1 : teamList[team2Check].lose;
-            teamList[team2Check].points = 3 * teamList[team2Check].win + teamList[team2Check].draw;
-            teamList[team2Check].goalsFor += goalsAux2;
-            teamList[team2Check].goalsAg += goalsAux1;
-            teamList[team2Check].goalsDif = teamList[team2Check].goalsFor - teamList[team2Check].goalsAg;
-            teamList[team2Check].lastScore = goalsAux2;
+            teamList[awayPosition].win = awayGoals > homeGoals ? teamList[awayPosition].win + 1 : teamList[awayPosition].win;
+            teamList[awayPosition].draw = homeGoals == awayGoals ? teamList[awayPosition].draw + 1 : teamList[awayPosition].draw;
+            teamList[awayPosition].lose = awayGoals < homeGoals ? teamList[awayPosition].lose + 1 : teamList[awayPosition].lose;
+            teamList[awayPosition].points = 3 * teamList[awayPosition].win + teamList[awayPosition].draw;
+            teamList[awayPosition].goalsFor += awayGoals;
+            teamList[awayPosition].goalsAg += homeGoals;
+            teamList[awayPosition].goalsDif = teamList[awayPosition].goalsFor - teamList[awayPosition].goalsAg;
+            teamList[awayPosition].lastScore = awayGoals;
         }
 
         FilesOperations.SaveTeamTableData(teamList);

@@ -525,19 +525,19 @@ public class SelectionMainController : MonoBehaviour
         }
 
         TeamsGroup curTg = isPlayerOne ? tgPlayerOne : tgPlayerTwo;
-        Team targetTe = TeamsManager.GetTeamByIndex(curTg.teamsGroupIndex, tIndex);
-        TeamData tgTeDat = FilesOperations.ReadTeamData(curTg.teamsGroupIndex, tIndex);
-        currentName.text = targetTe.teamName;
+        Team team = TeamsManager.GetTeamByIndex(curTg.teamsGroupIndex, tIndex);
+        TeamData teamData = FilesOperations.ReadTeamData(curTg.teamsGroupIndex, tIndex);
+        currentName.text = team.teamName;
         currentImage.sprite = TeamsManager.GetTeamIcon(curTg.teamsGroupIndex, tIndex);
 
         // check if is purchased
-        if (tgTeDat != null)
+        if (teamData != null)
         {
-            locker.SetActive(!tgTeDat.isPurchased);
-            curNextButton.interactable = tgTeDat.isPurchased;
-            currentImage.color = tgTeDat.isPurchased ? Color.white : Color.gray;
+            locker.SetActive(!teamData.isPurchased);
+            curNextButton.interactable = teamData.isPurchased;
+            currentImage.color = teamData.isPurchased ? Color.white : Color.gray;
 
-            if (tgTeDat.isPurchased)
+            if (teamData.isPurchased)
             {
                 // save changes 
                 FilesOperations.SaveLastTeamUsed(currentIndex);
@@ -785,11 +785,11 @@ public class SelectionMainController : MonoBehaviour
        ************************************* */
     private void UpdateBars(bool isPlayerOne)
     {
-        TeamsGroup curGT = isPlayerOne ? tgPlayerOne : tgPlayerTwo;
-        TeamData teamData = FilesOperations.ReadTeamData(curGT.teamsGroupIndex, currentIndex);
+        TeamsGroup curTg = isPlayerOne ? tgPlayerOne : tgPlayerTwo;
+        TeamData teamData = FilesOperations.ReadTeamData(curTg.teamsGroupIndex, currentIndex);
         // Base stats are indexed by currentIndex, which must still hold the team shown by
         // SetTeamDisplay.
-        elementStats = curGT.teamBasicStats[currentIndex];
+        elementStats = curTg.teamBasicStats[currentIndex];
         if (teamData != null)
         {
             currentStats = elementStats + TeamsManager.GetAddedStats(teamData.currentStatsEvoIndex);

@@ -835,10 +835,10 @@ public class WorldCupManager : MonoBehaviour
         // wcd is not read again here: wcdList is a list of the caller's wcd, which is saved below.
         int[,] goalsArray = new int[inputTeams.GetLength(0), 2];
         int[,] outputTeams = new int[inputTeams.GetLength(0) / 2, 2];
-        bool pp = false;
-        int s = 0;
-        int v = 0;
-        int l = 0;
+        bool firstTeamWins = false;
+        int slot = 0;
+        int row = 0;
+        int innerCounter = 0;
         wcdList.Clear();
         for (int i = 0; i < inputTeams.GetLength(0); i++)
         {
@@ -846,34 +846,34 @@ public class WorldCupManager : MonoBehaviour
             // 3 goals.
             goalsArray[i, 0] = Random.Range(0, 4);
             goalsArray[i, 1] = Random.Range(0, 4);
-            s = i % 2 == 0 ? 0 : 1;
+            slot = i % 2 == 0 ? 0 : 1;
             // A draw is settled by a coin flip. Random.Range(0, 100) > 49 is true for 50 of the
             // 100 values, which gives an even 50/50 chance.
             if (goalsArray[i, 0] == goalsArray[i, 1])
             {
-                pp = Random.Range(0, 100) > 49;
-                outputTeams[v, s] = (pp) ? inputTeams[i, 0] : inputTeams[i, 1];
-                wcdList.Add((pp) ? inputTeams[i, 0] : inputTeams[i, 1]);
+                firstTeamWins = Random.Range(0, 100) > 49;
+                outputTeams[row, slot] = (firstTeamWins) ? inputTeams[i, 0] : inputTeams[i, 1];
+                wcdList.Add((firstTeamWins) ? inputTeams[i, 0] : inputTeams[i, 1]);
             }
             else if (goalsArray[i, 0] > goalsArray[i, 1])
             {
-                outputTeams[v, s] = inputTeams[i, 0];
+                outputTeams[row, slot] = inputTeams[i, 0];
                 wcdList.Add(inputTeams[i, 0]);
             }
             else
             {
-                outputTeams[v, s] = inputTeams[i, 1];
+                outputTeams[row, slot] = inputTeams[i, 1];
                 wcdList.Add(inputTeams[i, 1]);
             }
-            // l alternates 0,1,0,1, so v only moves on after both slots of the current output row
-            // are filled.
-            if (l == 1)
+            // innerCounter alternates 0,1,0,1, so row only moves on after both slots of the current
+            // output row are filled.
+            if (innerCounter == 1)
             {
-                l = 0;
-                Debug.Log("Match " + v + ": " + outputTeams[v, 0] + " vs " + outputTeams[v, 1]);
-                v++;
+                innerCounter = 0;
+                Debug.Log("Match " + row + ": " + outputTeams[row, 0] + " vs " + outputTeams[row, 1]);
+                row++;
             }
-            else l++;
+            else innerCounter++;
         }
 
         // The player is out if their team is not among this round's winners. The rest of the
@@ -898,39 +898,39 @@ public class WorldCupManager : MonoBehaviour
         wcd = FilesOperations.ReadWorldCupData();
         int[,] octavosGoals = new int[8, 2];
         int[,] quarterFinals = new int[4, 2];
-        bool pp = false;
-        int s = 0;
-        int v = 0;
-        int l = 0;
+        bool firstTeamWins = false;
+        int slot = 0;
+        int row = 0;
+        int innerCounter = 0;
         for (int i = 0; i < 8; i++)
         {
             octavosGoals[i, 0] = Random.Range(0, 4);
             octavosGoals[i, 1] = Random.Range(0, 4);
-            s = i % 2 == 0 ? 0 : 1;
+            slot = i % 2 == 0 ? 0 : 1;
             if (octavosGoals[i, 0] == octavosGoals[i, 1])
             {
-                pp = Random.Range(0, 100) > 49;
-                quarterFinals[v, s] = (pp) ? octavos[i, 0] : octavos[i, 1];
-                wcd.worldCupSecondRoundTeams.Add((pp) ? octavos[i, 0] : octavos[i, 1]);
+                firstTeamWins = Random.Range(0, 100) > 49;
+                quarterFinals[row, slot] = (firstTeamWins) ? octavos[i, 0] : octavos[i, 1];
+                wcd.worldCupSecondRoundTeams.Add((firstTeamWins) ? octavos[i, 0] : octavos[i, 1]);
             }
             else if (octavosGoals[i, 0] > octavosGoals[i, 1])
             {
-                quarterFinals[v, s] = octavos[i, 0];
+                quarterFinals[row, slot] = octavos[i, 0];
                 wcd.worldCupSecondRoundTeams.Add(octavos[i, 0]);
             }
             else
             {
-                quarterFinals[v, s] = octavos[i, 1];
+                quarterFinals[row, slot] = octavos[i, 1];
                 wcd.worldCupSecondRoundTeams.Add(octavos[i, 1]);
             }
 
-            if (l == 1)
+            if (innerCounter == 1)
             {
-                l = 0;
-                Debug.Log("Quarter Match " + v + ": " + quarterFinals[v, 0] + " vs " + quarterFinals[v, 1]);
-                v++;
+                innerCounter = 0;
+                Debug.Log("Quarter Match " + row + ": " + quarterFinals[row, 0] + " vs " + quarterFinals[row, 1]);
+                row++;
             }
-            else l++;
+            else innerCounter++;
         }
         // Saved first, because SetSemiFinals reads the data again.
         FilesOperations.SaveWorldCupData(wcd);
@@ -948,39 +948,39 @@ public class WorldCupManager : MonoBehaviour
         wcd = FilesOperations.ReadWorldCupData();
         int[,] quarterGoals = new int[4, 2];
         int[,] finalists = new int[2, 2];
-        bool pp = false;
-        int s = 0;
-        int v = 0;
-        int l = 0;
+        bool firstTeamWins = false;
+        int slot = 0;
+        int row = 0;
+        int innerCounter = 0;
         for (int i = 0; i < 4; i++)
         {
             quarterGoals[i, 0] = Random.Range(0, 4);
             quarterGoals[i, 1] = Random.Range(0, 4);
-            s = i % 2 == 0 ? 0 : 1;
+            slot = i % 2 == 0 ? 0 : 1;
             if (quarterGoals[i, 0] == quarterGoals[i, 1])
             {
-                pp = Random.Range(0, 100) > 49;
-                finalists[v, s] = (pp) ? quarterFinals[i, 0] : quarterFinals[i, 1];
-                wcd.worldCupThirdRountTeams.Add((pp) ? quarterFinals[i, 0] : quarterFinals[i, 1]);
+                firstTeamWins = Random.Range(0, 100) > 49;
+                finalists[row, slot] = (firstTeamWins) ? quarterFinals[i, 0] : quarterFinals[i, 1];
+                wcd.worldCupThirdRountTeams.Add((firstTeamWins) ? quarterFinals[i, 0] : quarterFinals[i, 1]);
             }
             else if (quarterGoals[i, 0] > quarterGoals[i, 1])
             {
-                finalists[v, s] = quarterFinals[i, 0];
+                finalists[row, slot] = quarterFinals[i, 0];
                 wcd.worldCupThirdRountTeams.Add(quarterFinals[i, 0]);
             }
             else
             {
-                finalists[v, s] = quarterFinals[i, 1];
+                finalists[row, slot] = quarterFinals[i, 1];
                 wcd.worldCupThirdRountTeams.Add(quarterFinals[i, 1]);
             }
 
-            if (l == 1)
+            if (innerCounter == 1)
             {
-                l = 0;
-                Debug.Log("SemiFinals Match " + v + ": " + finalists[v, 0] + " vs " + finalists[v, 1]);
-                v++;
+                innerCounter = 0;
+                Debug.Log("SemiFinals Match " + row + ": " + finalists[row, 0] + " vs " + finalists[row, 1]);
+                row++;
             }
-            else l++;
+            else innerCounter++;
         }
     }
 
@@ -994,14 +994,14 @@ public class WorldCupManager : MonoBehaviour
     /// Only teams that have an entry in teamsPoints are ranked. OrderByDescending is a stable sort,
     /// so teams level on points keep their order from the group list.
     /// </summary>
-    private void ExtractTwo(List<int> temp, int limit)
+    private void ExtractTwo(List<int> group, int limit)
     {
         // wcd is read again and saved on every call. Each call therefore builds on the teams that
         // the previous call has already saved.
         wcd = FilesOperations.ReadWorldCupData();
         var teamsPoints = new Dictionary<int, int>();
         int count = 0;
-        foreach (var item in temp)
+        foreach (var item in group)
         {
             if (wcd.teamsPoints.ContainsKey(item))
             {

@@ -28,13 +28,13 @@ public class WorldCupRound: MonoBehaviour {
         }
         // Column 0 of the pairing row is the left-hand team and column 1 the right-hand one,
         // picked by isRight.
-        int auxId = !isRight ? FilesOperations.ReadWorldCupNextRound () [matchIndex, 0] : FilesOperations.ReadWorldCupNextRound () [matchIndex, 1];
-        Team auxTeam = TeamsManager.GetTeamByIndex (0, auxId);
-        theFlag.sprite = TeamsManager.GetTeamIcon (0, auxId);
-        theName.text = auxTeam.teamName;
+        int teamId = !isRight ? FilesOperations.ReadWorldCupNextRound () [matchIndex, 0] : FilesOperations.ReadWorldCupNextRound () [matchIndex, 1];
+        Team team = TeamsManager.GetTeamByIndex (0, teamId);
+        theFlag.sprite = TeamsManager.GetTeamIcon (0, teamId);
+        theName.text = team.teamName;
         theName.color = nameColor;
         // Only the team the player entered with is highlighted and gets its flag tween played.
-        if (auxId == FilesOperations.ReadWorldCupData ().worldCupTeamPlayer) {
+        if (teamId == FilesOperations.ReadWorldCupData ().worldCupTeamPlayer) {
             theName.color = Color.magenta;
             theFlag.GetComponent<DOTweenAnimation> ().DOPlay ();
         }
